@@ -1,0 +1,137 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using LiveCharts;
+using LiveCharts.Defaults;
+using LiveCharts.Wpf;
+
+namespace ELREREX.Forms._3D {
+    public partial class Details : Page {
+        /// <summary>
+        /// Used only to find the owning panel window by name.
+        /// </summary>
+        ELREREX.Classes.Methods methods = new ELREREX.Classes.Methods();
+
+        //----------------------------------------------------------------------------//
+        /// <summary> constructor. </summary>
+        public Details() {
+            InitializeComponent();
+        }
+
+        //----------------------------------------------------------------------------//
+        /// <summary> public function. </summary>
+        Panel _3d;
+        ELREREX.Forms.Map.Panel _map;
+        ELREREX.Classes.Models.Types type;
+        /// <summary>
+        /// top is not used. Only the field matching type is set, and the other stays null.
+        /// </summary>
+        public void Properties(ELREREX.Classes.Models.Types type, double top) {
+            this.type = type;
+
+            if (type == ELREREX.Classes.Models.Types.D3)  _3d = (Panel)methods.getWindow("Panel_3D");
+            else if (type == ELREREX.Classes.Models.Types.MAP) _map = (ELREREX.Forms.Map.Panel)methods.getWindow("Panel_MAP");
+        }
+
+        //----------------------------------------------------------------------------//
+        /// <summary> public function. </summary>
+        public void Load(string area1, string pressure1, string area2, string pressure2, string area3, string pressure3, string area4, string pressure4) {
+            try {
+                // Each argument is a radius, turned into the disc area pi*r²; r=10 gives about
+                // 314.16.
+                double area11 = Math.Pow(double.Parse(area1), 2) * Math.PI;
+                double area22 = Math.Pow(double.Parse(area2), 2) * Math.PI;
+                double area33 = Math.Pow(double.Parse(area3), 2) * Math.PI;
+                double area44 = Math.Pow(double.Parse(area4), 2) * Math.PI;
+
+                lbl_level_1_area.Content = $"{area11}";
+                lbl_level_1_pressure.Content = $"{pressure1}";
+
+                // Level 2 is the ring between radius 1 and radius 2; r1=10 and r2=20 give 1256.64
+                // - 314.16 = 942.48.
+                lbl_level_2_area.Content = $"{area22 - area11}";
+                lbl_level_2_pressure.Content = $"{pressure2}";
+
+                // Subtracts both inner discs from disc 3; with r3=30 this gives 2827.43 - 1256.64
+                // - 314.16 = 1256.63, not the ring 3 area of 1570.80.
+                lbl_level_3_area.Content = $"{area33 - area22 - area11}";
+                lbl_level_3_pressure.Content = $"{pressure3}";
+
+                // Subtracts all three inner discs; the result can be negative when the radii are
+                // close together.
+                lbl_level_4_area.Content = $"{area44 - area33 - area22 - area11}";
+                lbl_level_4_pressure.Content = $"{pressure4}";
+            }
+            catch {
+
+            }
+        }
+
+        //----------------------------------------------------------------------------//
+        /// <summary> TextChanged. </summary>
+        /// <param name="sender"> object sender. </param>
+        /// <param name="e"> object e.</param>
+        private void txt_distance_TextChanged(object sender, TextChangedEventArgs e) {
+            try {
+                // Cleared first, so when the input is invalid the grid stays empty instead of
+                // showing stale rows.
+                dataGrid_all.ItemsSource = null;
+
+                double d = Convert.ToDouble(txt_distance.Text);
+                double wt = Convert.ToDouble(txt_weight.Text);
+
+                if (type == ELREREX.Classes.Models.Types.D3) {
+                    // Item1 of Blast_Parameters is shown as the pressure at distance d in kPa.
+                    lbl_distance.Content = _3d.Blast_Parameters(d).Item1 + @" kPa";
+
+                    dataGrid_all.ItemsSource = _3d.get_Parameters(d, wt);
+                }
+                else if (type == ELREREX.Classes.Models.Types.MAP) {
+                    lbl_distance.Content = _map.Blast_Parameters(d).Item1 + @" kPa";
+
+                    dataGrid_all.ItemsSource = _map.get_Parameters(d, wt);
+                }
+
+                // The chart is redrawn only after both values parse, and its points are fixed and
+                // do not depend on d or wt.
+                chart_Pressure_Time();
+            }
+            catch (Exception ex) {
+
+            }
+        }
+
+        //----------------------------------------------------------------------------//
+        /// <summary> Close. </summary>
+        /// <param name="sender"> object sender. </param>
+        /// <param name="e"> object e.</param>
+        private void btn_close_Click(object sender, RoutedEventArgs e) {
+            // Closes the host of the panel that Properties selected; calling Close before
+            // Properties throws.
+            if (type == ELREREX.Classes.Models.Types.D3) _3d.general_details.Close();
+            else if (type == ELREREX.Classes.Models.Types.MAP) _map.general_details.Close();
+        }
+
+        //----------------------------------------------------------------------------//
+        /// <summary> chart_Pressure_Time. </summary>
+        private void chart_Pressure_Time() {
+            SeriesCollection = new SeriesCollection {
+                    new LineSeries {
+                        Values = new ChartValues<ObservablePoint> {
+                            new ObservablePoint(0, 10),
+                            new ObservablePoint(4, 7),
+                            new ObservablePoint(5, 3),
+                            new ObservablePoint(7, 6),
+                            new ObservablePoint(10, 8),
+                        },
+                        PointGeometrySize = 13
+                    }
+            };
+
+            // Resetting DataContext makes the binding pick up the new SeriesCollection, since this
+            // property does not raise change notifications.
+            DataContext = this;
+        }
+        public SeriesCollection SeriesCollection { get; set; }
+    }
+}
