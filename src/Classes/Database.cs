@@ -6,7 +6,7 @@ using System.Data.SqlTypes;
 using System.Data.OleDb;
 using System.Drawing;
 using System.IO;
-using static ELREREX.Classes.Models;
+using ELREREX.Classes.Models;
 using System.Windows;
 using System.Linq;
 using System.Diagnostics;
@@ -342,20 +342,35 @@ namespace ELREREX.Classes
 
         }
 
-        /// <summary>
-        /// Matches by the WPF Name property, returning the first open window that matches, or null.
-        /// </summary>
-        public Window getWindow(string name)
+        public string get_Code_Action()
         {
-            foreach(Window win in Application.Current.Windows)
+            return get_Code("Action");
+        }
+
+        public string get_Code_Operation()
+        {
+            return get_Code("Action_Operation");
+        }
+
+        /// <summary>
+        /// A random six-digit code that no row of the table has yet.
+        /// </summary>
+        private string get_Code(string table)
+        {
+            Random random = new Random();
+            string code;
+            do
             {
-                if (win.Name == name)
-                    return win;
-            }
+                code = random.Next(100000, 1000000).ToString();
+                sqlCom = new SqlCommand("select count(*) from " + table + " where Code=@Code", sqlCon);
+                sqlCom.Parameters.AddWithValue("@Code", code);
+            } while ((int)sqlCom.ExecuteScalar() > 0);
+            return code;
+        }
 
-
-            return null;
-
+        public string get_Datetime()
+        {
+            return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
         }
 
         public double[] get_Distance(string E_ID)

@@ -1,6 +1,6 @@
 using System.Linq;
 using System.Windows;
-using static ELREREX.Classes.Equations;
+using ELREREX.Classes.Equations;
 
 namespace ELREREX.Classes
 {

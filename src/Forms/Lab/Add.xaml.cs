@@ -12,7 +12,6 @@ namespace ELREREX.Forms.Lab
   using System.Windows.Controls;
   using System.Windows.Documents;
   using System.Windows.Threading;
-  using ELREREX.Controls.Wpf;
   using ELREREX.Classes;
 
   /// <summary>

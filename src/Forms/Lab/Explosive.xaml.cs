@@ -18,7 +18,6 @@ namespace ELREREX.Forms.Lab
   using ELREREX.Forms.Panel;
   using ELREREX.Controls;
   using ELREREX.Classes;
-  using ELREREX.Forms.Form;
 
   public partial class Explosive : Page
   {

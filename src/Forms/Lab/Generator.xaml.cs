@@ -16,7 +16,7 @@ namespace ELREREX.Forms.Lab
     /// </summary>
     public partial class Generator : Page
     {
-        Database db = new Database();
+        Classes.Database db = new Classes.Database();
         Methods methods = new Methods();
 
         Kingery_Bulmash kingery_Bulmash = new Kingery_Bulmash();

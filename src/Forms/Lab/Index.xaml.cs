@@ -8,7 +8,7 @@ namespace ELREREX.Forms.Lab
     public partial class Index : Window
     {
         public Controls.General general;
-        Database db = new Database();
+        Classes.Database db = new Classes.Database();
 
         /// <summary>
         /// Stays -1 until a caller sets it. The constructor's Load therefore runs before any real

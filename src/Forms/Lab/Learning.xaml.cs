@@ -17,7 +17,6 @@ namespace ELREREX.Forms.Lab
   using System.Windows.Shapes;
   using System.Reflection;
   using ELREREX.Classes.Equations;
-  using ELREREX.Controls.Wpf;
   using ELREREX.Classes;
   using ELREREX.Controls;
 

@@ -10,7 +10,6 @@ namespace ELREREX.Forms.Lab
   using System.Windows;
   using System.Windows.Controls;
   using System.Windows.Documents;
-  using ELREREX.Controls.Wpf;
   using ELREREX.Classes;
 
   /// <summary>

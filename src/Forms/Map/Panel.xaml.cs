@@ -24,7 +24,7 @@ namespace ELREREX.Forms.Map
     public partial class Panel : Window
     {
         Classes.Map map;
-        Database db;
+        Classes.Database db;
 
         public Controls.General general;
         public Controls.General general_details;
@@ -46,7 +46,7 @@ namespace ELREREX.Forms.Map
         public Panel()
         {
             InitializeComponent();
-            db = new Database();
+            db = new Classes.Database();
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)

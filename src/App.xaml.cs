@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace ELREREX
+{
+    public partial class App : Application
+    {
+    }
+}
