@@ -236,9 +236,9 @@ namespace ELREREX.Classes.Equations
 
                 if (output != null)
                 {
-                    // The predictor's values are read from the PRED block of its output as a
+                    // The predictor's values are read from the PRES block of its output as a
                     // ':'-separated list, one value per distance.
-                    predict = methods.Parse(output, @"{PRED:.\s*(.+?)\s*.:PRED}");
+                    predict = methods.Parse(output, @"{PRES:.\s*(.+?)\s*.:PRES}");
 
                     String[] list = predict.Split(':');
 
