@@ -36,8 +36,8 @@ namespace ELREREX.Forms.Database {
                 // rows instead of merging them.
                 dataGrid_actions_list.ItemsSource = db.getTable(@"select * from Action").DefaultView;
                 dataGrid_equivalents_list.ItemsSource = db.getTable(@"select * from Equivalents").DefaultView;
-                // This grid and the explosive combo show only type 2 rows, while Action_Explosive
-                // inserts with type 1, so new explosives do not appear here or in the combo.
+                // This grid and the explosive combo show only type 2 rows, the type Action_Explosive
+                // inserts with.
                 dataGrid_explosive_list.ItemsSource = db.getTable(@"select * from Explosive where type=2").DefaultView;
 
                 // Runs inside the same try, so if any grid query throws the combo is not refreshed
@@ -150,20 +150,19 @@ namespace ELREREX.Forms.Database {
                         parameters = new List<SqlParameter> {
                                 new SqlParameter { ParameterName = "@name"        , SqlDbType = SqlDbType.NVarChar , Value = txt_explosive_name.Text.Replace(@",", @".") },
                                 new SqlParameter { ParameterName = "@description" , SqlDbType = SqlDbType.NVarChar , Value = txt_explosive_description.Text.Replace(@",", @".") },
-                                new SqlParameter { ParameterName = "@type"        , SqlDbType = SqlDbType.Int     , Value = 1 },
+                                new SqlParameter { ParameterName = "@type"        , SqlDbType = SqlDbType.Int     , Value = 2 },
                             };
                     }
                     catch {
 
                     }
 
-                    // Inserted with type 1, while the grid and combo show only type 2.
+                    // Inserted with type 2, the type the grid and combo show.
                     saved = db.setCommand(@"insert into Explosive (name,description,type) values(@name,@description,@type)", parameters);
                 }
                 //delete
                 else if (type == 3) {
-                    // No handler in this window calls Action_Explosive with type 3, so this branch
-                    // only runs for outside callers.
+                    // ID comes from explosive_ID, which is still 0 if no row was ever selected.
                     saved = db.setCommand(@"delete from Explosive where id=@id", new List<SqlParameter> {
                                 new SqlParameter { ParameterName = "@id", SqlDbType = SqlDbType.Int, Value = ID },
                             });
@@ -231,8 +230,6 @@ namespace ELREREX.Forms.Database {
         /// <param name="e"> object e.</param>
         private void dataGrid_equivalents_list_SelectedCellsChanged(object sender, SelectedCellsChangedEventArgs e) {
             try {
-                // This handler is also wired to the Explosive grid, yet it always reads the
-                // Equivalents grid, so a selection there does not set equivalent_ID.
                 DataRowView row = (System.Data.DataRowView)dataGrid_equivalents_list.SelectedItems[0];
                 int columnIndex = dataGrid_equivalents_list.CurrentCell.Column.DisplayIndex;
 
@@ -242,6 +239,29 @@ namespace ELREREX.Forms.Database {
             catch {
 
             }
+        }
+
+        //----------------------------------------------------------------------------//
+        int explosive_ID;
+        /// <summary> SelectedCellsChanged. </summary>
+        /// <param name="sender"> object sender. </param>
+        /// <param name="e"> object e.</param>
+        private void dataGrid_explosive_list_SelectedCellsChanged(object sender, SelectedCellsChangedEventArgs e) {
+            try {
+                DataRowView row = (System.Data.DataRowView)dataGrid_explosive_list.SelectedItems[0];
+                explosive_ID = Convert.ToInt32(row.Row[0].ToString());
+            }
+            catch {
+
+            }
+        }
+
+        //----------------------------------------------------------------------------//
+        /// <summary> ContextMenu Explosive delete. </summary>
+        /// <param name="sender"> object sender. </param>
+        /// <param name="e"> object e.</param>
+        private void context_menu_explosive_delete_Click(object sender, RoutedEventArgs e) {
+            Action_Explosive(explosive_ID, 3);
         }
 
         //----------------------------------------------------------------------------//
@@ -258,8 +278,6 @@ namespace ELREREX.Forms.Database {
         /// <param name="sender"> object sender. </param>
         /// <param name="e"> object e.</param>
         private void context_menu_equivalent_delete_Click(object sender, RoutedEventArgs e) {
-            // The Explosive tab's Delete menu is wired here too, so it deletes from Equivalents
-            // using equivalent_ID.
             Action_Equivalent(equivalent_ID, 3);
         }
 

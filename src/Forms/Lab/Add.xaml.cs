@@ -47,7 +47,9 @@ namespace ELREREX.Forms.Lab
       cmb_distance.ItemsSource = d;
       cmb_distance.DisplayMemberPath = "distance";
       cmb_distance.SelectedValuePath = "id";
-      cmb_distance.SelectedIndex = 0;
+      // A loaded test keeps its stored distance; a new one starts at the first.
+      if (D_ID > 0) cmb_distance.SelectedValue = D_ID;
+      else cmb_distance.SelectedIndex = 0;
     }
 
     private void btn_operation_Click(object sender, RoutedEventArgs e)
@@ -84,6 +86,7 @@ namespace ELREREX.Forms.Lab
       txt_weight.Text = db.getValueString("select weight from Lab_Test where id=" + ID, 0);
       txt_pressure.Text = db.getValueString("select pressure from Lab_Test where id=" + ID, 0);
       txt_temp.Text = db.getValueString("select temp from Lab_Test where id=" + ID, 0);
+      txt_time.Text = db.getValueString("select time from Lab_Test where id=" + ID, 0);
       D_ID = db.getValueInteger("select D_ID from Lab_Test where id=" + ID, 0);
 
       // The distance combo selects this test's stored D_ID once the record is loaded.
@@ -105,7 +108,7 @@ namespace ELREREX.Forms.Lab
             new SqlParameter() { ParameterName = "@description",SqlDbType = SqlDbType.NVarChar, Value = txt_description.Text},
             new SqlParameter() { ParameterName = "@weight", SqlDbType = SqlDbType.Float, Value = Convert.ToDouble(txt_weight.Text)},
             new SqlParameter() { ParameterName = "@pressure", SqlDbType = SqlDbType.Float, Value = Convert.ToDouble(txt_pressure.Text) },
-            new SqlParameter() { ParameterName = "@time", SqlDbType = SqlDbType.Float, Value = Convert.ToDouble(txt_pressure.Text)},
+            new SqlParameter() { ParameterName = "@time", SqlDbType = SqlDbType.Float, Value = Convert.ToDouble(txt_time.Text)},
             new SqlParameter() { ParameterName = "@temp",SqlDbType = SqlDbType.Float, Value = Convert.ToDouble(txt_temp.Text) }
           };
 

@@ -40,7 +40,7 @@ namespace ELREREX.Forms.Lab
     {
       try
       {
-        tab_explosive.TabIndex = 0;
+        tab_explosive.SelectedIndex = 0;
         // Only explosives of type 1 are listed, which matches the type written on save.
         dataGrid_lab_explosive.ItemsSource = db.getTable("select * from Explosive where Type=1").DefaultView;
       }
@@ -108,7 +108,7 @@ namespace ELREREX.Forms.Lab
                             });
           }
 
-          tab_explosive.TabIndex = tab_explosive_item_list.TabIndex;
+          tab_explosive.SelectedItem = tab_explosive_item_list;
           Load();
           Clear();
 

@@ -16,8 +16,7 @@ namespace ELREREX.Forms.Lab
         /// </summary>
         public int E_ID = -1;
         /// <summary>
-        /// Starts at 1 and is never changed here. The list handler declares its own local T_ID, so
-        /// Learning always receives 1.
+        /// Starts at 1 until a test is selected in the list; Learning receives it.
         /// </summary>
         int T_ID = 1;
 
@@ -77,7 +76,7 @@ namespace ELREREX.Forms.Lab
                 DataRowView selectedRow = listBox_lab_tests.SelectedItem as DataRowView;
                 // A cleared selection gives null here, and the empty catch swallows the resulting
                 // exception.
-                int T_ID = Convert.ToInt32(selectedRow["id"].ToString());
+                T_ID = Convert.ToInt32(selectedRow["id"].ToString());
 
                 Add add = new Add();
                 // Selection opens the test in update mode. The Add Test button uses add mode with

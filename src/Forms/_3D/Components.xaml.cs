@@ -51,7 +51,18 @@ namespace ELREREX.Forms._3D {
         /// <param name="sender"> object sender. </param>
         /// <param name="e"> object e.</param>
         private void context_menu_delete_Click(object sender, RoutedEventArgs e) {
+            try {
+                // The grid shows the panel's own list, so the object leaves the scene and the list.
+                ELREREX.Classes.Models.Objects_3D obj = (ELREREX.Classes.Models.Objects_3D)dataGrid_components.SelectedItems[0];
+                List<ELREREX.Classes.Models.Objects_3D> components = (List<ELREREX.Classes.Models.Objects_3D>)dataGrid_components.ItemsSource;
 
+                panel.view_port_3d.Children.Remove(obj.component);
+                components.Remove(obj);
+                Load(components);
+            }
+            catch {
+
+            }
         }
 
         //----------------------------------------------------------------------------//

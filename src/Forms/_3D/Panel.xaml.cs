@@ -56,7 +56,7 @@ namespace ELREREX.Forms._3D
 
         Classes.Models.Objects_3D object_model = null;
 
-        int select_gurney = 1;
+        int select_gurney = 2;
 
         int left_right = 0;
         int top_bottom = 0;
@@ -110,13 +110,11 @@ namespace ELREREX.Forms._3D
                     txt_explosive_gravity.Text = db.getValueString("select ex_Gravity from D3D where id=" + ID, 0);
                     txt_explosive_atm.Text = db.getValueString("select ex_atm from D3D where id=" + ID, 0);
 
-                    // The stored equivalent code is checked against 0, 1 and 2, but the combo box
-                    // has only two items. Index 2 is therefore out of range for that control. Run
-                    // later writes back SelectedIndex + 1.
+                    // The stored equivalent code is 1-based (1 TNT_n, 2 TNT_p), as Run writes back
+                    // SelectedIndex + 1.
                     EQ_TYPE = db.getValueInteger("select ex_Select_Equivalent from D3D where id=" + ID, 0);
-                    if (EQ_TYPE == 0) cmb_equivalent.SelectedIndex = 0;
-                    else if (EQ_TYPE == 1) cmb_equivalent.SelectedIndex = 1;
-                    else if (EQ_TYPE == 2) cmb_equivalent.SelectedIndex = 2;
+                    if (EQ_TYPE == 1) cmb_equivalent.SelectedIndex = 0;
+                    else if (EQ_TYPE == 2) cmb_equivalent.SelectedIndex = 1;
 
                     txt_explosive_QTNT.Text = db.getValueString("select ex_QTNT from D3D where id=" + ID, 0);
                     txt_explosive_pressure.Text = db.getValueString("select ex_Pressure from D3D where id=" + ID, 0);
@@ -139,7 +137,7 @@ namespace ELREREX.Forms._3D
                     txt_shrapnel_coefficient.Text = db.getValueString("select sh_Drag_Coeffienty from D3D where id=" + ID, 0);
                     txt_shrapnel_air_desinty.Text = db.getValueString("select sh_Air_Desinty from D3D where id=" + ID, 0);
 
-                    check_shrapnel_gurney.IsChecked = db.getValueBool("select sh_Gurnel_Select from D3D where id=" + ID, 0);
+                    check_shrapnel_gurney.IsChecked = db.getValueInteger("select sh_Gurnel_Select from D3D where id=" + ID, 0) == 1;
                     txt_shrapnel_gurney.Text = db.getValueString("select sh_Gurney from D3D where id=" + ID, 0);
                     txt_shrapnel_case_mass.Text = db.getValueString("select sh_Mass from D3D where id=" + ID, 0);
                     txt_shrapnel_speed.Text = db.getValueString("select sh_Initial_Speed from D3D where id=" + ID, 0);
@@ -721,12 +719,12 @@ namespace ELREREX.Forms._3D
         private void draw_Line(double size, byte[] color)
         {
             // The same LinesVisual3D instance is reused on every call. It is removed and then
-            // re-added, so the viewport never holds it twice. Points are appended without being
-            // cleared, so a line that survives between calls collects the segments from earlier
-            // runs.
+            // re-added, so the viewport never holds it twice, and its points are cleared, so it
+            // shows this run's segment only.
             if (line != null)
                 view_port_3d.Children.Remove(line);
 
+            line.Points.Clear();
             line.Points.Add(new Point3D(0, 0, 0));
             line.Points.Add(new Point3D(size, 0, 0));
 
@@ -878,8 +876,8 @@ namespace ELREREX.Forms._3D
 
         private void check_shrapnel_gurney_Checked(object sender, RoutedEventArgs e)
         {
-            // 1 means Gurney-derived speed and 2 means manual speed. This handler is wired only to
-            // Checked, so unchecking does not set 2.
+            // 1 means Gurney-derived speed and 2 means manual speed. This handler is wired to both
+            // Checked and Unchecked.
             if (check_shrapnel_gurney.IsChecked.Value) select_gurney = 1;
             else select_gurney = 2;
         }

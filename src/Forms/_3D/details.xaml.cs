@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using LiveCharts;
@@ -52,14 +53,12 @@ namespace ELREREX.Forms._3D {
                 lbl_level_2_area.Content = $"{area22 - area11}";
                 lbl_level_2_pressure.Content = $"{pressure2}";
 
-                // Subtracts both inner discs from disc 3; with r3=30 this gives 2827.43 - 1256.64
-                // - 314.16 = 1256.63, not the ring 3 area of 1570.80.
-                lbl_level_3_area.Content = $"{area33 - area22 - area11}";
+                // Each ring is its disc less the disc inside it; r2=20 and r3=30 give 2827.43 -
+                // 1256.64 = 1570.80.
+                lbl_level_3_area.Content = $"{area33 - area22}";
                 lbl_level_3_pressure.Content = $"{pressure3}";
 
-                // Subtracts all three inner discs; the result can be negative when the radii are
-                // close together.
-                lbl_level_4_area.Content = $"{area44 - area33 - area22 - area11}";
+                lbl_level_4_area.Content = $"{area44 - area33}";
                 lbl_level_4_pressure.Content = $"{pressure4}";
             }
             catch {
@@ -92,9 +91,8 @@ namespace ELREREX.Forms._3D {
                     dataGrid_all.ItemsSource = _map.get_Parameters(d, wt);
                 }
 
-                // The chart is redrawn only after both values parse, and its points are fixed and
-                // do not depend on d or wt.
-                chart_Pressure_Time();
+                // The chart is redrawn only after both values parse, from the row just computed.
+                chart_Pressure_Time(((List<ELREREX.Classes.Models.Parameters>)dataGrid_all.ItemsSource)[0]);
             }
             catch (Exception ex) {
 
@@ -113,16 +111,19 @@ namespace ELREREX.Forms._3D {
         }
 
         //----------------------------------------------------------------------------//
-        /// <summary> chart_Pressure_Time. </summary>
-        private void chart_Pressure_Time() {
+        /// <summary> chart_Pressure_Time: the peak incident pressure arrives, then falls to zero at the end of the positive phase. </summary>
+        private void chart_Pressure_Time(ELREREX.Classes.Models.Parameters parameters) {
+            double arrival = Convert.ToDouble(parameters.time_arrival);
+            double pressure = Convert.ToDouble(parameters.incident_pressure);
+            double end = arrival + Convert.ToDouble(parameters.time_positive_phase_duration);
+
             SeriesCollection = new SeriesCollection {
                     new LineSeries {
                         Values = new ChartValues<ObservablePoint> {
-                            new ObservablePoint(0, 10),
-                            new ObservablePoint(4, 7),
-                            new ObservablePoint(5, 3),
-                            new ObservablePoint(7, 6),
-                            new ObservablePoint(10, 8),
+                            new ObservablePoint(0, 0),
+                            new ObservablePoint(arrival, 0),
+                            new ObservablePoint(arrival, pressure),
+                            new ObservablePoint(end, 0),
                         },
                         PointGeometrySize = 13
                     }

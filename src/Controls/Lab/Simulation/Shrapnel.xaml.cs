@@ -347,7 +347,7 @@ namespace ELREREX.Controls.Lab.Simulation
             chart_shrapnel.AxisY.Add(new Axis
             {
                 Title = "height (m)",
-                Labels = _Label_X2,
+                Labels = _Label_Y2,
                 LabelFormatter = value => value.ToString("F")
             });
 
