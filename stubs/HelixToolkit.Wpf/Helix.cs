@@ -1,7 +1,7 @@
 // Stand-in for the HelixToolkit.Wpf library, which the package registry does not serve. A renderer:
 // the viewport and the visuals keep what they are given and draw nothing. The one value the program
-// reads back, CursorPosition, is computed: the ground-plane (z = 0) point under the mouse, seen from
-// above with the camera target at the centre of the viewport.
+// reads back, CursorPosition, is computed while CalculateCursorPosition is true: the ground-plane
+// (z = 0) point under the mouse, seen from above with the camera target at the centre of the viewport.
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
@@ -23,6 +23,7 @@ namespace HelixToolkit.Wpf
         public ObservableCollection<Visual3D> Children { get; } = new ObservableCollection<Visual3D>();
         public CameraController CameraController { get; } = new CameraController();
         public Point3D? CursorPosition { get; private set; }
+        public bool CalculateCursorPosition { get; set; }
 
         // Class handlers run before the handlers a window attaches to MouseMove and MouseDown.
         protected override void OnPreviewMouseMove(MouseEventArgs e)
@@ -39,6 +40,8 @@ namespace HelixToolkit.Wpf
 
         void set_Cursor_Position(Point p)
         {
+            if (!CalculateCursorPosition)
+                return;
             Point3D target = CameraController.CameraTarget;
             CursorPosition = new Point3D(
                 target.X + (p.X - ActualWidth / 2) / Scale,

@@ -47,12 +47,13 @@ namespace ELREREX.Forms.Map
         {
             InitializeComponent();
             db = new Classes.Database();
+            // The map is made here, not in Window_Loaded, because Load queues Work before Show.
+            gmap = new GMapControl();
+            map = new Classes.Map(gmap);
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            gmap = new GMapControl();
-            map = new Classes.Map(gmap);
             // The starting scale comes from the default denominator in the text box.
             map.setScale(Double.Parse(txt_map_scale_denominator.Text));
             System.Windows.Forms.ContextMenuStrip contextMenuStrip = new System.Windows.Forms.ContextMenuStrip();
@@ -190,6 +191,8 @@ namespace ELREREX.Forms.Map
 
                     txt_location_x.Text = db.getValueString("select Lat from Map where id=" + ID, 0);
                     txt_location_y.Text = db.getValueString("select Lng from Map where id=" + ID, 0);
+                    // The saved location becomes the charge location, as with the Location button.
+                    btn_map_location_Click(null, null);
 
                     txt_effect_weight.Text = db.getValueString("select ex_Weight from Map where id=" + ID, 0);
                     txt_effect_type_explosive_QTNT.Text = db.getValueString("select ex_QTNT from Map where id=" + ID, 0);

@@ -69,14 +69,13 @@ namespace ELREREX.Forms.Panel
             // Type 1 opens the 3D view and type 2 the map view; any other type, or a missing row
             // read as 0, opens nothing.
             O_ID = int.Parse(operations_values["Id"].ToString());
+            A_ID = int.Parse(operations_values["A_ID"].ToString());
             int type = db.getValueInteger("select Type from View_Operations where Id=" + O_ID, 0);
             if(type==1)
             {
                 ELREREX.Forms._3D.Panel panel = new ELREREX.Forms._3D.Panel();
                 // A missing D3D row gives ID 0, and the view is still opened with it.
                 int ID= db.getValueInteger("select id from D3D where O_ID=" + O_ID,0);
-                // A_ID is whatever action was last selected or searched, not necessarily the
-                // operation's own action.
                 panel.Load(ID,A_ID,O_ID);
                 panel.Show();
             }

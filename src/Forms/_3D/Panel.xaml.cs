@@ -620,8 +620,10 @@ namespace ELREREX.Forms._3D
                     // The Tag on each reaction-zone box (1 to 4) tells get_Reaction which zone
                     // level the typed value belongs to. The other three boxes and the weight are
                     // then filled from the result. The inverse always uses Kingery-Bulmash,
-                    // whatever formula is selected.
+                    // whatever formula is selected, fed first with the window's current inputs.
                     int lvl = Convert.ToInt32(textBox.Tag.ToString());
+
+                    Kingery_Bulmash();
 
                     var r = kingery_Bulmash.get_Reaction(value, lvl);
 
@@ -843,11 +845,9 @@ namespace ELREREX.Forms._3D
             double yy = cubeVisual3D.Center.Y;
             double zz = cubeVisual3D.Center.Z;
 
-            // The distance from the charge at the origin is the Manhattan sum |x| + |y|, not the
-            // straight-line distance. For example, a cube at (3, 4) gets r = 7, where the
-            // Euclidean distance would be 5. Every Incident, Reflected and Time value stored for
-            // the object comes from this r.
-            double r = Math.Abs(xx - 0) + Math.Abs(yy - 0);
+            // Straight-line distance on the ground plane from the charge at the origin; every
+            // Incident, Reflected and Time value stored for the object comes from this r.
+            double r = Math.Sqrt(Math.Pow(xx - 0, 2) + Math.Pow(yy - 0, 2));
 
             // Blast_Parameters returns null when E_TYPE is neither 1 nor 2, or when the formula
             // index is not 0 or 1. In that case the next line throws, and the cube has not been

@@ -57,8 +57,8 @@ namespace ELREREX.Controls.Lab.Simulation
         {
             txt_human_general_description.Content = effect.get_General(pressure, (int)type);
 
-            // level is set through ref and then reused for the lung check. Reflest sets it to 0
-            // beforehand, so a value not handled below leaves every label grey.
+            // level is set through ref. Reflest sets it to 0 beforehand, and it is set back to 0
+            // before the lung check, so a value not handled below leaves every label grey.
             effect.get_Ear(pressure, ref level);
 
             // The ear check uses only levels 1 and 2, and just one label is marked red.
@@ -68,6 +68,7 @@ namespace ELREREX.Controls.Lab.Simulation
                 case 2: txt_human_ear_level_II.Foreground = Brushes.Red; txt_human_ear_level_II.BorderBrush = Brushes.Red; break;
             }
 
+            level = 0;
             effect.get_Lung(pressure, ref level);
 
             switch (level)
