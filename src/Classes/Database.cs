@@ -58,13 +58,14 @@ namespace ELREREX.Classes
                 dataTable = new DataTable();
                 sqlAdapter.Fill(dataTable);
             }
-            catch { }
-            // On error this returns the previous call's table, or null on the first call.
+            catch (Exception ex) { MessageBox.Show(ex.Message); }
+            // On error the message is shown and the table comes back empty.
             return dataTable;
         }
 
         public xy[] getTableList(string query)
         {
+            items = null;
             try
             {
                
@@ -95,11 +96,12 @@ namespace ELREREX.Classes
                 // The reader must be closed before the shared connection can run another command.
                 sqlReader?.Close();
             }
-            // After an error this returns the array from an earlier successful call, or null.
+            // After an error this returns null.
             return items;
         }
         public List<Dataset_Center> getDatasetList_Center(string query)
         {
+            list_dataset_center = null;
             try
             {
 
@@ -126,12 +128,13 @@ namespace ELREREX.Classes
             {
                 sqlReader?.Close();
             }
-            // Returns null, or an earlier list, when the query fails before the list is built.
+            // Returns null when the query fails before the list is built.
             return list_dataset_center;
         }
 
         public List<Dataset_Distance> getDatasetList_Distance(string query)
         {
+            list_dataset_distance = null;
             try
             {
 
@@ -275,9 +278,9 @@ namespace ELREREX.Classes
            
             sqlAdapter = new SqlDataAdapter(query, sqlCon);
             dataSet = new DataSet();
+            value_byte = null;
 
-            // Copies the query to the system clipboard, replacing its contents, on every call.
-            Clipboard.SetText(query);
+            Debug.WriteLine(query);
 
             sqlAdapter.Fill(dataSet);
             try
@@ -297,8 +300,7 @@ namespace ELREREX.Classes
 
             } catch(Exception) { }
 
-            // On no rows or a failed cast this returns the byte array from an earlier call,
-            // because the field is never reset.
+            // On no rows or a failed cast (a null image) this returns null.
             return value_byte;
 
         }
@@ -393,8 +395,9 @@ namespace ELREREX.Classes
             foreach (DataRow row in dt.Rows)
             {
                 Console.WriteLine("x["+count.ToString()+"] = " + row[0].ToString());
-                // Parsed with the current culture; a row that does not parse throws to the caller.
-                xx[count] = double.Parse(row[0].ToString());
+                // Distances are stored with a dot decimal, whatever the culture; a row that does not
+                // parse throws to the caller.
+                xx[count] = double.Parse(row[0].ToString(), System.Globalization.CultureInfo.InvariantCulture);
                 count++;
             }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using ELREREX.Classes;
 using ELREREX.Classes.Equations;
 using Xunit;
@@ -63,6 +64,31 @@ namespace Program.Tests
             Assert.True(check.get_Incident(20) < 13.79);
             // The zone radii describe the reaction weight: level 3 reaches at least 20 m.
             Assert.True(double.Parse(reaction.Item4) >= 20);
+
+            // At 5 m one step goes from level 4 (0.1) straight to level 2 (1.1): the search stops there.
+            var skipped = Task.Run(() => kb.get_Reaction(5, 3));
+            Assert.True(skipped.Wait(TimeSpan.FromSeconds(10)));
+            Assert.Equal("1.1", skipped.Result.Item1);
+        }
+
+        [Fact]
+        public void Kingery_Bulmash_positive_phase_duration_joins_across_its_fit_ranges()
+        {
+            var kb = new Kingery_Bulmash();
+            kb.Properties("1", "9.81", 1.0);
+            // W = 1 kg, so Z = r; the three fits meet at Z = 1.01 and Z = 2.78.
+            Func<double, double> duration = z => double.Parse(kb.get_Parameters(z, 1)[0].time_positive_phase_duration);
+
+            Assert.InRange(duration(1.011) / duration(1.009), 0.95, 1.05);
+            Assert.InRange(duration(2.79) / duration(2.77), 0.95, 1.05);
+        }
+
+        [Fact]
+        public void Inputs_that_do_not_parse_reach_the_caller()
+        {
+            var kb = new Kingery_Bulmash();
+            Assert.Throws<FormatException>(() => kb.Properties("", "9.81", 1.0));
+            Assert.Throws<FormatException>(() => kb.Properties("10", "9.81", "abc"));
         }
 
         [Fact]

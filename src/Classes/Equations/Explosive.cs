@@ -39,45 +39,31 @@ namespace ELREREX.Classes.Equations
         protected List<Models.Effective> list_effect_structure = new List<Models.Effective>();
 
         /// <summary>
-        /// Takes pressure in pascal, converts it to GPa and derives the TNT factor from it. Parse
-        /// errors are swallowed, so the fields assigned before the failing one keep their new
-        /// values and the rest keep the old ones.
+        /// Takes pressure in pascal, converts it to GPa and derives the TNT factor from it. A
+        /// value that does not parse throws to the caller, so no calculation runs on old inputs.
         /// </summary>
         public void Properties(String weight, String gravity, String pressure)
         {
-            try
-            {
-                this.weight = Convert.ToDouble(weight);
-                this.gravity = Convert.ToDouble(gravity);
-                mass = get_Mass(this.weight, this.gravity);
+            this.weight = Convert.ToDouble(weight);
+            this.gravity = Convert.ToDouble(gravity);
+            mass = get_Mass(this.weight, this.gravity);
 
-                this.pressure = Convert.ToDouble(pressure);
-                GPa = get_GPa(this.pressure);
-                QTNT = get_QTNT(GPa);
-            }
-            catch
-            {
-
-            }
+            this.pressure = Convert.ToDouble(pressure);
+            GPa = get_GPa(this.pressure);
+            QTNT = get_QTNT(GPa);
         }
         /// <summary>
-        /// Sets the TNT factor directly instead of deriving it from pressure.
+        /// Sets the TNT factor directly instead of deriving it from pressure. A value that does
+        /// not parse throws to the caller.
         /// </summary>
         public void Properties(String weight, String gravity, double TNT_Eq)
         {
-            try
-            {
-                this.weight = Convert.ToDouble(weight);
-                this.gravity = Convert.ToDouble(gravity);
-                mass = get_Mass(this.weight, this.gravity);
+            this.weight = Convert.ToDouble(weight);
+            this.gravity = Convert.ToDouble(gravity);
+            mass = get_Mass(this.weight, this.gravity);
 
-                this.pressure = Convert.ToDouble(pressure);
-                QTNT = TNT_Eq;
-            }
-            catch
-            {
-
-            }
+            this.pressure = Convert.ToDouble(pressure);
+            QTNT = TNT_Eq;
         }
 
         public double get_QTNT_Weight()

@@ -189,9 +189,9 @@ namespace ELREREX.Classes.Equations
 
         /// <summary>
         /// Searches for the charge weight that puts distance r into the given zone. It starts at
-        /// 0.1 and adds 1 each pass (0.1, 1.1, 2.1 and so on), and only exits when that zone is
-        /// hit. It then builds the tables for that weight and restores the caller's weight
-        /// afterwards.
+        /// 0.1 and adds 1 each pass (0.1, 1.1, 2.1 and so on), and exits at the first weight whose
+        /// zone at r is that level or a more severe one (a lower level number). It then builds the
+        /// tables for that weight and restores the caller's weight afterwards.
         /// </summary>
         public Tuple<String, String, String, String, String> get_Reaction(double r, int level)
         {
@@ -205,7 +205,7 @@ namespace ELREREX.Classes.Equations
 
                 if (incident_pressure > 0)
                 {
-                    if (effect.level == level)
+                    if (effect.level <= level)
                     {
                         break;
                     }
@@ -340,15 +340,14 @@ namespace ELREREX.Classes.Equations
             double z = get_Scaled_Distance(r);
             double y = 0; double x = 0;
 
-            // Three fits cover Z from 0.178 to 40. Outside them y = 0, so 10^0 = 1 and the result
-            // is just W^(1/3).
+            // Three fits cover Z from 0.178 to 40. Outside them the duration is reported as 0.
             if (z > 0.178 && z <= 1.01)
             {
                 x = 1.92946154068 + (5.25099193925 * t);
                 y = -0.614227603559 + (0.130143717675 * x) + (0.134872511954 * Math.Pow(x, 2)) + (0.0391574276906 * Math.Pow(x, 3)) - (0.00475933664702 * Math.Pow(x, 4)) - (0.00428144598008 * Math.Pow(x, 5));
             }else if (z > 1.01 && z < 2.78)
             {
-                x = 2.12492525216 + (9.2996288611 * t);
+                x = -2.12492525216 + (9.2996288611 * t);
                 y = 0.315409245784 - (0.0297944268976 * x) + (0.030632954288 * Math.Pow(x, 2)) + (0.0183405574086 * Math.Pow(x, 3)) - (0.0173964666211 * Math.Pow(x, 4)) - (0.00106321963633 * Math.Pow(x, 5)) + (0.00562060030977 * Math.Pow(x, 6)) + (0.0001618217499 * Math.Pow(x, 7)) - (0.0006860188944 * Math.Pow(x, 8));
             }else if (z > 2.78 && z < 40)
             {
@@ -357,7 +356,7 @@ namespace ELREREX.Classes.Equations
             }
             else
             {
-                y = 0;
+                return 0;
             }
 
             y = Math.Pow(10, y);

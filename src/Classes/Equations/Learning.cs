@@ -92,14 +92,15 @@ namespace ELREREX.Classes.Equations
 
         /// <summary>
         /// Reloads with the stored code and distances because the new weight is passed to the
-        /// predictor and changes the fitted c and b.
+        /// predictor and changes the fitted c and b. When the reload fails the list stays empty.
         /// </summary>
         public List<Models.Parameters> get_Parameters(double r, double weight)
         {
             list_parameters.Clear();
             this.weight = weight;
 
-            Load(code, distance);
+            if (!Load(code, distance))
+                return list_parameters;
 
             double incident_pressure = get_Incident_Pressure(r);
             double time_arrival = 0;
@@ -246,9 +247,8 @@ namespace ELREREX.Classes.Equations
 
                     for (int i = 0; i < list.Length; i++)
                     {
-                        // Double.Parse uses the current culture, so the decimal separator in the
-                        // output must match it.
-                        y[i] = Double.Parse(list[i].ToString());
+                        // The predictor prints dot decimals, whatever the culture.
+                        y[i] = Double.Parse(list[i].ToString(), System.Globalization.CultureInfo.InvariantCulture);
                     }
 
                     get_Wave_Formule_Power();
