@@ -131,8 +131,8 @@ namespace ELREREX.Forms.Lab
         else
           MessageBox.Show("Not saved.");
       }
-      catch 
-      { }
+      catch (Exception ex)
+      { MessageBox.Show(ex.Message); }
     }
 
     private void cmb_distance_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -160,7 +160,7 @@ namespace ELREREX.Forms.Lab
         else
           MessageBox.Show("Not deleted.");
       }
-      catch { }
+      catch (Exception ex) { MessageBox.Show(ex.Message); }
     }
   }
 }

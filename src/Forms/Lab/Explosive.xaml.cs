@@ -58,6 +58,8 @@ namespace ELREREX.Forms.Lab
 
     private void dataGrid_form_SelectedCellsChanged(object sender, SelectedCellsChangedEventArgs e)
     {
+      // A cleared selection (Load resets the grid) means no row is chosen.
+      if (dataGrid_lab_explosive.SelectedItems.Count == 0) { E_ID = -1; return; }
       var selectedItems = (DataRowView)dataGrid_lab_explosive.SelectedItems[0];
       int cellID = dataGrid_lab_explosive.CurrentCell.Column.DisplayIndex;
       // The first column of the selected row is read as the explosive id. Delete and select both

@@ -58,13 +58,15 @@ namespace ELREREX.Forms.Lab
 
                 var equivalent = Convert.ToDouble(txt_equivalent.Text);
 
+                // A zero or negative increase would never reach the end.
+                if (weight_increase <= 0 || distance_increase <= 0) throw new ArgumentOutOfRangeException();
+
                 // Unchecked gives one row per weight and distance pair. Checked gives one row per
                 // weight with a pressure column per distance, and arrival time is left out.
                 if (!check_distance.IsChecked.Value)
                 {
                     // Floating-point stepping accumulates rounding error, so the last value may
-                    // overshoot the end and be skipped. A zero or negative increase never reaches
-                    // the end and the loop does not terminate.
+                    // overshoot the end and be skipped.
                     for (double weight = weight_start; weight <= weight_end; weight = weight + weight_increase)
                     {
                         for (double distance = distance_start; distance <= distance_end; distance = distance + distance_increase)
@@ -159,7 +161,7 @@ namespace ELREREX.Forms.Lab
                 else
                     methods.write_CSV(dataGrid_data, path);
             }
-            catch { }          
+            catch (Exception ex) { MessageBox.Show(ex.Message); }
         }
 
         /// <summary>
@@ -209,17 +211,20 @@ namespace ELREREX.Forms.Lab
             foreach (var data in dataset_generator)
             {
                 // Distances are matched as text, so "5" and "5.0" count as different rows. Each
-                // distance is looked up once per weight.
-                if (!db.getValueBool("select id from Lab_Distance where E_ID="+E_ID+" and distance='"+data.distance+"'", 0))
+                // distance is looked up once per weight, and stored with a dot decimal as the
+                // Explosive page stores them.
+                string distance = data.distance.Replace(",", ".");
+                if (!db.getValueBool("select id from Lab_Distance where E_ID="+E_ID+" and distance='"+distance+"'", 0))
                 {
-                    db.setCommand("insert into Lab_Distance (E_ID,distance) values(" + E_ID + "," + data.distance + ")");
+                    db.setCommand("insert into Lab_Distance (E_ID,distance) values(" + E_ID + ",@distance)",
+                        new List<SqlParameter> { new SqlParameter() { ParameterName = "@distance", SqlDbType = SqlDbType.NVarChar, Value = distance } });
                     // Takes the newest row for this explosive as the new id. This assumes no other
                     // insert for the same E_ID happens in between.
                     D_ID = db.getValueInteger("SELECT TOP (1) Id FROM Lab_Distance where E_ID="+E_ID+" order by id desc", 0);
                 }
                 else
                 {
-                    D_ID = db.getValueInteger("SELECT id FROM Lab_Distance where E_ID=" + E_ID + " and distance='" + data.distance + "'", 0);
+                    D_ID = db.getValueInteger("SELECT id FROM Lab_Distance where E_ID=" + E_ID + " and distance='" + distance + "'", 0);
                 }
                 
                 List<SqlParameter> parameters = new List<SqlParameter>
@@ -231,7 +236,7 @@ namespace ELREREX.Forms.Lab
                     new SqlParameter() { ParameterName = "@weight", SqlDbType = SqlDbType.Float, Value = Convert.ToDouble(data.weight) },
                     new SqlParameter() { ParameterName = "@pressure", SqlDbType = SqlDbType.Float, Value = Convert.ToDouble(data.pressure) },
                     new SqlParameter() { ParameterName = "@temp", SqlDbType = SqlDbType.Float, Value = Convert.ToDouble("0") },
-                    new SqlParameter() { ParameterName = "@time", SqlDbType = SqlDbType.Float, Value = Convert.ToDouble("0") }
+                    new SqlParameter() { ParameterName = "@time", SqlDbType = SqlDbType.Float, Value = Convert.ToDouble(data.time) }
                 };
 
                 db.setCommand("insert into Lab_Test (E_ID,D_ID,title,description,weight,pressure,temp,time) " +

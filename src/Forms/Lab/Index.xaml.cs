@@ -126,8 +126,8 @@ namespace ELREREX.Forms.Lab
                 MessageBox.Show("Pressure : " + db.getValueString("select top 1 pressure from Lab_Result_Center where E_ID=" + E_ID + " order by id desc", 0) + 
                 "\nEquivalent : " + db.getValueString("select top 1 equivalent from Lab_Result_Center where E_ID=" + E_ID + " order by id desc", 0) ,"Result"); 
             }
-            catch
-            { }
+            catch (Exception ex)
+            { MessageBox.Show(ex.Message); }
         }
 
         private void btn_exit_Click(object sender, RoutedEventArgs e)

@@ -85,7 +85,7 @@ namespace ELREREX.Forms.Lab
           txt_output.Text = "Not found output.";
         }
       }
-      catch { }
+      catch (Exception ex) { MessageBox.Show(ex.Message); }
     }
 
     public void Write_Dataset()
@@ -121,7 +121,7 @@ namespace ELREREX.Forms.Lab
         o.SetValue(row[0], 0);
 
         DataTable dp = db.getTable("select pressure from Lab_Test where weight='" + 
-                                   row[0].ToString().Replace(".",".") + "'" +
+                                   row[0].ToString().Replace(",",".") + "'" +
                                    " and E_ID=" + this.E_ID);
 
         // Pressures fill the cells after weight in query order, so the a-th pressure lands under
@@ -209,9 +209,8 @@ namespace ELREREX.Forms.Lab
 
         for (int i = 0; i < values.Length; i++)
         {
-          // double.Parse uses the current culture, so the decimal separator of the output matters
-          // here.
-          y[i] = double.Parse(values[i]);
+          // The script prints dot decimals, whatever the culture.
+          y[i] = double.Parse(values[i], System.Globalization.CultureInfo.InvariantCulture);
         }
 
         get_Wave_Formule_Power();

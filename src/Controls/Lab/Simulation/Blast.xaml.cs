@@ -27,8 +27,8 @@ namespace ELREREX.Controls.Lab.Simulation
 
         /// <summary>
         /// The order matters: get_Equivalent loads the model's inputs and writes back QTNT before
-        /// Calculate uses them. The chart step does not depend on either. An exception stops the
-        /// later steps but keeps what earlier steps already displayed.
+        /// Calculate uses them. The chart step does not depend on either. An exception, such as an
+        /// input that does not parse, is shown and stops the later steps.
         /// </summary>
         private void btn_calculate_Click(object sender, System.Windows.RoutedEventArgs e)
         {
@@ -38,7 +38,7 @@ namespace ELREREX.Controls.Lab.Simulation
                 get_Load();
                 get_Blast_Chart();
             }
-            catch { }
+            catch (Exception ex) { System.Windows.MessageBox.Show(ex.Message); }
         }
 
         private void btn_print_Click(object sender, System.Windows.RoutedEventArgs e)
@@ -160,36 +160,32 @@ namespace ELREREX.Controls.Lab.Simulation
                 case 1: { sadovsky.Calculate(); dataGrid_blast.ItemsSource = sadovsky.get_List(); } break;
             }
         }
+        /// <summary>
+        /// An input that does not parse throws to the caller: the text boxes' handlers ignore it
+        /// while the user types, and Calculate shows it.
+        /// </summary>
         private void Kingery_Bulmash()
         {
-            try
-            {
-                if (cmb_equivalent.SelectedIndex == 0) kingery_Bulmash.Properties(txt_weight.Text, txt_gravity.Text, Convert.ToDouble(txt_QTNT.Text));
-                else kingery_Bulmash.Properties(txt_weight.Text, txt_gravity.Text, txt_pressure.Text);
+            if (cmb_equivalent.SelectedIndex == 0) kingery_Bulmash.Properties(txt_weight.Text, txt_gravity.Text, Convert.ToDouble(txt_QTNT.Text));
+            else kingery_Bulmash.Properties(txt_weight.Text, txt_gravity.Text, txt_pressure.Text);
 
-                // QTNT is written back from the model, so the box shows the factor the model
-                // actually used, including when it was derived from pressure.
-                txt_GPa.Text = kingery_Bulmash.GPa.ToString();
-                txt_QTNT.Text = kingery_Bulmash.QTNT.ToString();
-                txt_mass.Text = kingery_Bulmash.mass.ToString();
-            }
-            catch { }
+            // QTNT is written back from the model, so the box shows the factor the model
+            // actually used, including when it was derived from pressure.
+            txt_GPa.Text = kingery_Bulmash.GPa.ToString();
+            txt_QTNT.Text = kingery_Bulmash.QTNT.ToString();
+            txt_mass.Text = kingery_Bulmash.mass.ToString();
         }
         /// <summary>
         /// Mirrors Kingery_Bulmash, but uses the Sadovsky model.
         /// </summary>
         private void Sadovsky()
         {
-            try
-            {
-                if (cmb_equivalent.SelectedIndex == 0) sadovsky.Properties(txt_weight.Text, txt_gravity.Text, Convert.ToDouble(txt_QTNT.Text));
-                else sadovsky.Properties(txt_weight.Text, txt_gravity.Text, txt_pressure.Text);
+            if (cmb_equivalent.SelectedIndex == 0) sadovsky.Properties(txt_weight.Text, txt_gravity.Text, Convert.ToDouble(txt_QTNT.Text));
+            else sadovsky.Properties(txt_weight.Text, txt_gravity.Text, txt_pressure.Text);
 
-                txt_GPa.Text = sadovsky.GPa.ToString();
-                txt_QTNT.Text = sadovsky.QTNT.ToString();
-                txt_mass.Text = sadovsky.mass.ToString();
-            }
-            catch { }
+            txt_GPa.Text = sadovsky.GPa.ToString();
+            txt_QTNT.Text = sadovsky.QTNT.ToString();
+            txt_mass.Text = sadovsky.mass.ToString();
         }
 
         #endregion

@@ -1,5 +1,6 @@
 using ELREREX.Classes;
 using LiveCharts;
+using LiveCharts.Defaults;
 using LiveCharts.Wpf;
 using System;
 using System.Collections.Generic;
@@ -57,8 +58,8 @@ namespace ELREREX.Controls.Lab.Simulation
 
         private ChartValues<double> _X1 = new ChartValues<double>();
         private ChartValues<double> _X2 = new ChartValues<double>();
-        private ChartValues<double> _Y1 = new ChartValues<double>();
-        private ChartValues<double> _Y2 = new ChartValues<double>();
+        private ChartValues<ObservablePoint> _Y1 = new ChartValues<ObservablePoint>();
+        private ChartValues<ObservablePoint> _Y2 = new ChartValues<ObservablePoint>();
 
 
 
@@ -80,17 +81,32 @@ namespace ELREREX.Controls.Lab.Simulation
 
         private void btn_calculate_Click(object sender, RoutedEventArgs e)
         {
-            Load();
-            calculate_Shrapnel(false);
+            try
+            {
+                Load();
+                calculate_Shrapnel(false);
+            }
+            catch (Exception ex) { MessageBox.Show(ex.Message); }
         }
         private void btn_forecast_Click(object sender, RoutedEventArgs e)
         {
-            counter = 0;
-            Distance_Forecast.Clear();
-            dataGrid_forecast.Items.Clear();
+            try
+            {
+                counter = 0;
+                Distance_Forecast.Clear();
+                dataGrid_forecast.Items.Clear();
 
-            Load_Forecast();
-            calculate_Shrapnel(true);
+                // The forecast starts from the entered mass, angle and speed, not from what an
+                // earlier run left in them.
+                mass = Double.Parse(txt_mass.Text);
+                angle_temp = Double.Parse(txt_angle.Text);
+                angle = Math_toRadians(angle_temp);
+                initial_speed = Double.Parse(txt_initial_speed.Text);
+
+                Load_Forecast();
+                calculate_Shrapnel(true);
+            }
+            catch (Exception ex) { MessageBox.Show(ex.Message); }
         }
 
 
@@ -181,10 +197,10 @@ namespace ELREREX.Controls.Lab.Simulation
             /*--------------------Drag----------------------*/
             if (mass <= 0 || drag_coefficient <= 0 || cross_selection_area <= 0 || air_density <= 0)
             {
-                // With any non-positive drag input the drag results alias the ideal lists, so both
-                // chart series and both result groups show the same trajectory.
-                Height = Ideal_Height;
-                Distance = Ideal_Distance;
+                // With any non-positive drag input the drag results are copies of the ideal lists,
+                // so both chart series and both result groups show the same trajectory.
+                Height = Ideal_Height.ToList();
+                Distance = Ideal_Distance.ToList();
                 time = ideal_time;
             }
             else
@@ -193,8 +209,8 @@ namespace ELREREX.Controls.Lab.Simulation
                 {
                     air_resistance = get_Air_Resistanace();
                     // Direction of travel is recomputed each step so that drag opposes the current
-                    // velocity. This overwrites angle, which Load_Forecast later reuses for its
-                    // initial speed split.
+                    // velocity. This overwrites angle, so the forecast sets it again from angle_temp
+                    // before each run.
                     angle = Math.Atan2(current_vertical_speed, current_horizonal_speed);
 
                     // Explicit Euler step using the drag force from the previous step's speed;
@@ -237,23 +253,15 @@ namespace ELREREX.Controls.Lab.Simulation
 
                 if (counter <= 50)
                 {
-                    // Each forecast run raises angle by 0.01°, mass by 0.01 kg and speed by 0.01
-                    // m/s from the previous run. The angle restarts from angle_temp rather than
-                    // the typed angle, and angle_temp is never reset, so a second Forecast press
-                    // continues from where the first stopped.
-                    angle_temp = angle_temp + REFLESH_RATE;
-                    angle = Math_toRadians(angle_temp);
-                    mass = mass + REFLESH_RATE;
-                    initial_speed = initial_speed + REFLESH_RATE;
-                    // Records the range of the run that just finished, before Load_Forecast clears
-                    // the lists for the next run.
+                    // Records the run that just finished, with its mass, angle in degrees and
+                    // speed, before Load_Forecast clears the lists for the next run.
                     Distance_Forecast.Add(get_Drag_Range());
 
                     dataGrid_forecast.Items.Add(new Forecast
                     {
                         id = counter,
                         mass = mass.ToString(),
-                        angle = angle.ToString(),
+                        angle = angle_temp.ToString(),
                         speed = initial_speed.ToString(),
                         dc = drag_coefficient.ToString(),
                         ideal_max_height = get_Ideal_Height().ToString(),
@@ -262,8 +270,13 @@ namespace ELREREX.Controls.Lab.Simulation
                         drag_range = get_Drag_Range().ToString()
                     });
 
-                    // Load_Forecast does not reparse the text boxes, so the changed mass, angle
-                    // and speed carry into the next run.
+                    // Each forecast run raises angle by 0.01°, mass by 0.01 kg and speed by 0.01
+                    // m/s from the previous run. Load_Forecast does not reparse the text boxes, so
+                    // the changed mass, angle and speed carry into the next run.
+                    angle_temp = angle_temp + REFLESH_RATE;
+                    angle = Math_toRadians(angle_temp);
+                    mass = mass + REFLESH_RATE;
+                    initial_speed = initial_speed + REFLESH_RATE;
                     Load_Forecast();
                     calculate_Shrapnel(true);
                 }
@@ -302,10 +315,10 @@ namespace ELREREX.Controls.Lab.Simulation
             _Y2.Clear();
 
             _X1.AddRange(Distance);
-            _Y1.AddRange(Height);
+            _Y1.AddRange(Distance.Zip(Height, (x, y) => new ObservablePoint(x, y)));
 
             _X2.AddRange(Ideal_Distance);
-            _Y2.AddRange(Ideal_Height);
+            _Y2.AddRange(Ideal_Distance.Zip(Ideal_Height, (x, y) => new ObservablePoint(x, y)));
 
             // Label lists drop negative values, so their counts can differ from the plotted value
             // counts.
@@ -316,8 +329,7 @@ namespace ELREREX.Controls.Lab.Simulation
             _Label_Y2 = Ideal_Height.Where(x => x >= 0).Select(x => x.ToString()).ToList();
 
 
-            // Only height values are plotted; the x position is the point index, not the computed
-            // distance.
+            // Each point is plotted at its own computed distance and height.
             chart_shrapnel.Series = new SeriesCollection
             {
                 new LineSeries
@@ -337,17 +349,16 @@ namespace ELREREX.Controls.Lab.Simulation
             };
 
 
+            // No Labels on the axes: labels go by point index, so the formatter shows the values.
             chart_shrapnel.AxisX.Add(new Axis
             {
                 Title = "distance (m)",
-                Labels = _Label_X2,
                 LabelFormatter = value => value.ToString("F")
             });
 
             chart_shrapnel.AxisY.Add(new Axis
             {
                 Title = "height (m)",
-                Labels = _Label_Y2,
                 LabelFormatter = value => value.ToString("F")
             });
 
