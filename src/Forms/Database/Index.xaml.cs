@@ -1,6 +1,7 @@
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Data;
 using System.Data.SqlClient;
 using System.Windows;
@@ -82,24 +83,23 @@ namespace ELREREX.Forms.Database {
                     // runs with it.
                     List<SqlParameter> parameters = null;
                     try {
-                        // Dots are replaced by commas before float.Parse, so the text is read with
-                        // a comma decimal culture; "1.65" only parses as 1.65 where the current
-                        // culture uses a comma. Values are rounded to 7, 5 or 3 places before
-                        // saving.
+                        // Commas are replaced by dots and the text is read with the invariant
+                        // culture, so "1.65" and "1,65" both parse as 1.65 in any culture. Values
+                        // are rounded to 7, 5 or 3 places before saving.
                         parameters = new List<SqlParameter> {
                                 new SqlParameter { ParameterName = "@E_ID", SqlDbType = SqlDbType.Int   , Value = int.Parse(cmb_actions_explosive.SelectedValue.ToString()) },
-                                new SqlParameter { ParameterName = "@density"                , SqlDbType = SqlDbType.Float , Value = Math.Round(float.Parse(txt_equivalent_density.Text.Replace(@".", @",")),7) },
-                                new SqlParameter { ParameterName = "@moles"                  , SqlDbType = SqlDbType.Float , Value = Math.Round(float.Parse(txt_equivalent_moles.Text  .Replace(@".", @",")),5) },
-                                new SqlParameter { ParameterName = "@heat"                   , SqlDbType = SqlDbType.Float , Value = Math.Round(float.Parse(txt_equivalent_heat.Text   .Replace(@".", @",")),5) },
-                                new SqlParameter { ParameterName = "@pressure"               , SqlDbType = SqlDbType.Float , Value = Math.Round(float.Parse(txt_equivalent_pressure.Text.Replace(@".", @",")),3) },
+                                new SqlParameter { ParameterName = "@density"                , SqlDbType = SqlDbType.Float , Value = Math.Round(float.Parse(txt_equivalent_density.Text.Replace(@",", @"."), CultureInfo.InvariantCulture),7) },
+                                new SqlParameter { ParameterName = "@moles"                  , SqlDbType = SqlDbType.Float , Value = Math.Round(float.Parse(txt_equivalent_moles.Text  .Replace(@",", @"."), CultureInfo.InvariantCulture),5) },
+                                new SqlParameter { ParameterName = "@heat"                   , SqlDbType = SqlDbType.Float , Value = Math.Round(float.Parse(txt_equivalent_heat.Text   .Replace(@",", @"."), CultureInfo.InvariantCulture),5) },
+                                new SqlParameter { ParameterName = "@pressure"               , SqlDbType = SqlDbType.Float , Value = Math.Round(float.Parse(txt_equivalent_pressure.Text.Replace(@",", @"."), CultureInfo.InvariantCulture),3) },
 
-                                new SqlParameter { ParameterName = "@Detonation_Velocity"    , SqlDbType = SqlDbType.Float , Value = Math.Round(float.Parse(txt_equivalent_d_v.Text.Replace(@".", @",")),3) },
-                                new SqlParameter { ParameterName = "@TNT_n"                  , SqlDbType = SqlDbType.Float , Value = Math.Round(float.Parse(txt_equivalent_tnt_n.Text.Replace(@".", @",")),3) },
-                                new SqlParameter { ParameterName = "@TNT_Q"                  , SqlDbType = SqlDbType.Float , Value = Math.Round(float.Parse(txt_equivalent_tnt_q.Text.Replace(@".", @",")),3) },
-                                new SqlParameter { ParameterName = "@TNT_p"                  , SqlDbType = SqlDbType.Float , Value = Math.Round(float.Parse(txt_equivalent_tnt_p.Text.Replace(@".", @",")),3) },
-                                new SqlParameter { ParameterName = "@TNT_D"                  , SqlDbType = SqlDbType.Float , Value = Math.Round(float.Parse(txt_equivalent_tnt_d.Text.Replace(@".", @",")),3) },
-                                new SqlParameter { ParameterName = "@TNT_Mean"               , SqlDbType = SqlDbType.Float , Value = Math.Round(float.Parse(txt_equivalent_tnt_mean.Text.Replace(@".", @",")),3) },
-                                new SqlParameter { ParameterName = "@Gurney"                 , SqlDbType = SqlDbType.Float , Value = Math.Round(float.Parse(txt_equivalent_gurney.Text.Replace(@".", @",")),3) },
+                                new SqlParameter { ParameterName = "@Detonation_Velocity"    , SqlDbType = SqlDbType.Float , Value = Math.Round(float.Parse(txt_equivalent_d_v.Text.Replace(@",", @"."), CultureInfo.InvariantCulture),3) },
+                                new SqlParameter { ParameterName = "@TNT_n"                  , SqlDbType = SqlDbType.Float , Value = Math.Round(float.Parse(txt_equivalent_tnt_n.Text.Replace(@",", @"."), CultureInfo.InvariantCulture),3) },
+                                new SqlParameter { ParameterName = "@TNT_Q"                  , SqlDbType = SqlDbType.Float , Value = Math.Round(float.Parse(txt_equivalent_tnt_q.Text.Replace(@",", @"."), CultureInfo.InvariantCulture),3) },
+                                new SqlParameter { ParameterName = "@TNT_p"                  , SqlDbType = SqlDbType.Float , Value = Math.Round(float.Parse(txt_equivalent_tnt_p.Text.Replace(@",", @"."), CultureInfo.InvariantCulture),3) },
+                                new SqlParameter { ParameterName = "@TNT_D"                  , SqlDbType = SqlDbType.Float , Value = Math.Round(float.Parse(txt_equivalent_tnt_d.Text.Replace(@",", @"."), CultureInfo.InvariantCulture),3) },
+                                new SqlParameter { ParameterName = "@TNT_Mean"               , SqlDbType = SqlDbType.Float , Value = Math.Round(float.Parse(txt_equivalent_tnt_mean.Text.Replace(@",", @"."), CultureInfo.InvariantCulture),3) },
+                                new SqlParameter { ParameterName = "@Gurney"                 , SqlDbType = SqlDbType.Float , Value = Math.Round(float.Parse(txt_equivalent_gurney.Text.Replace(@",", @"."), CultureInfo.InvariantCulture),3) },
                             };
                     }
                     catch {
@@ -214,13 +214,13 @@ namespace ELREREX.Forms.Database {
                             new SqlParameter { ParameterName = "@id", SqlDbType = SqlDbType.Int, Value = action_ID },
                         });
 
-                // No message is shown on failure, only on success.
                 if (saved) System.Windows.MessageBox.Show(@"Deleted.");
+                else System.Windows.MessageBox.Show(@"Not deleted.");
 
                 Load();
             }
-            catch {
-
+            catch (Exception ex) {
+                System.Windows.MessageBox.Show(ex.Message);
             }
         }
 

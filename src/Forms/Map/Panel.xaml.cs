@@ -214,8 +214,8 @@ namespace ELREREX.Forms.Map
         { 
             try
                 {
-                    // A weight of zero or less stops the run with a message; a weight that does
-                    // not parse is swallowed by the catch without any message.
+                    // A weight of zero or less stops the run with a message; an input that does not
+                    // parse is shown by the catch, and nothing is drawn.
                     if (double.Parse(txt_effect_weight.Text) > 0)
                     {
                         // Each branch sets the model's inputs first, then calculates, then reads
@@ -257,7 +257,7 @@ namespace ELREREX.Forms.Map
                         MessageBox.Show("Kütle 0'dan büyük olmalı.");
                     }
                 }
-                catch { }
+                catch (Exception ex) { MessageBox.Show(ex.Message); }
             
         }
 
@@ -422,22 +422,14 @@ namespace ELREREX.Forms.Map
 
         private void Kingery_Bulmash()
         {
-            try
-            {
-                // If the equivalent does not parse, the model keeps its previous properties, and
-                // the calculation that follows uses them.
-                kingery_Bulmash.Properties(txt_effect_weight.Text, "9.81", Convert.ToDouble(txt_effect_type_explosive_QTNT.Text));
-            }
-            catch { }
+            // If the equivalent does not parse, this throws to Run, which shows it and draws
+            // nothing.
+            kingery_Bulmash.Properties(txt_effect_weight.Text, "9.81", Convert.ToDouble(txt_effect_type_explosive_QTNT.Text));
         }
 
         private void Sadovsky()
         {
-            try
-            {
-                sadovsky.Properties(txt_effect_weight.Text, "9.81", Convert.ToDouble(txt_effect_type_explosive_QTNT.Text));
-            }
-            catch { }
+            sadovsky.Properties(txt_effect_weight.Text, "9.81", Convert.ToDouble(txt_effect_type_explosive_QTNT.Text));
         }
 
         private void Learning()

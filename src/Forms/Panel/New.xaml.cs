@@ -188,9 +188,8 @@ namespace ELREREX.Forms.Panel
             try
             {               
                 DataRowView row = (DataRowView)listView_Actions.SelectedItem;               
-                // When the selection is cleared SelectedItem is null and the exception is
-                // swallowed, leaving A_ID at the previous action.
-                A_ID = int.Parse(row["Id"].ToString());
+                // When the selection is cleared (the list is reloaded) no action is chosen.
+                A_ID = row == null ? 0 : int.Parse(row["Id"].ToString());
             }
             catch { }
         }

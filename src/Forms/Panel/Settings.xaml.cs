@@ -28,8 +28,8 @@ namespace ELREREX.Forms.Panel
 
         public void Load(string where)
         {
-            // Any failure in the grid query or the three settings reads is swallowed, so a later
-            // read that throws leaves earlier fields filled and the rest unchanged.
+            // A failure in the grid query or the three settings reads is shown, so the user knows
+            // the fields were not all loaded before saving them.
             try
             {
                 // The where argument is appended to the query text as given, so callers pass
@@ -43,7 +43,7 @@ namespace ELREREX.Forms.Panel
                 txt_lab_environment.Text = db.getValueString("select lab_environment from Settings", 0);
                 txt_lab_activate_file.Text = db.getValueString("select lab_activation from Settings", 0);
             }
-            catch { }
+            catch (Exception ex) { MessageBox.Show(ex.Message); }
         }
 
         private void context_menu_delete_Click(object sender, RoutedEventArgs e)
@@ -51,10 +51,12 @@ namespace ELREREX.Forms.Panel
             System.Windows.Forms.DialogResult result = System.Windows.Forms.MessageBox.Show("Delete account?", "Delete", System.Windows.Forms.MessageBoxButtons.YesNo);
             if (result == System.Windows.Forms.DialogResult.Yes)
             {
-                // A_ID is 0 until a row is picked, and the command still runs in that case; the id
+                // A_ID is 0 until a row is picked, and the command then deletes nothing; the id
                 // comes from the grid selection, not from the row under the context menu.
-                db.setCommand("delete from Accounts where id=" + A_ID.ToString());
-                System.Windows.Forms.MessageBox.Show("Deleted");
+                if (db.setCommand("delete from Accounts where id=" + A_ID.ToString()))
+                    System.Windows.Forms.MessageBox.Show("Deleted");
+                else
+                    System.Windows.Forms.MessageBox.Show("Not deleted");
                 Load(null);
             }
         }
@@ -66,8 +68,10 @@ namespace ELREREX.Forms.Panel
             {
                 // Status 1 marks an account as active, matching the "where status=1" filter used
                 // by the Active button.
-                db.setCommand("update Accounts set status=1 where id="+ A_ID.ToString());
-                System.Windows.Forms.MessageBox.Show("Saved");
+                if (db.setCommand("update Accounts set status=1 where id="+ A_ID.ToString()))
+                    System.Windows.Forms.MessageBox.Show("Saved");
+                else
+                    System.Windows.Forms.MessageBox.Show("Not saved");
                 Load(null);
             }
         }
@@ -79,8 +83,10 @@ namespace ELREREX.Forms.Panel
             {
                 // Status 0 marks an account as passive, matching the "where status=0" filter used
                 // by the Passive button.
-                db.setCommand("update Accounts set status=0 where id=" + A_ID.ToString());
-                System.Windows.Forms.MessageBox.Show("Saved");
+                if (db.setCommand("update Accounts set status=0 where id=" + A_ID.ToString()))
+                    System.Windows.Forms.MessageBox.Show("Saved");
+                else
+                    System.Windows.Forms.MessageBox.Show("Not saved");
                 Load(null);
             }
         }
@@ -140,12 +146,14 @@ namespace ELREREX.Forms.Panel
                     new SqlParameter { ParameterName = "@lab_activation", SqlDbType = System.Data.SqlDbType.NVarChar, Value = txt_lab_activate_file.Text }
                 };
                 // The update has no where clause, so every row in Settings receives the three
-                // values; the message only appears when the command reports success.
+                // values.
                 bool status = db.setCommand("update Settings set lab_python=@lab_python,lab_environment=@lab_environment,lab_activation=@lab_activation", prms);
                 if (status)
                     MessageBox.Show("Saved.");
+                else
+                    MessageBox.Show("Not saved.");
             }
-            catch { }
+            catch (Exception ex) { MessageBox.Show(ex.Message); }
             
         }
     }
