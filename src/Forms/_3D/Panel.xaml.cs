@@ -157,8 +157,8 @@ namespace ELREREX.Forms._3D
 
         private void Run()
         {
-            // double.Parse throws on empty or non-numeric text. The caller's try block catches
-            // this only when Run is reached from Work.
+            // double.Parse throws on empty or non-numeric text, as do the formula inputs below;
+            // every caller shows the message.
             if (double.Parse(txt_effect_weight.Text) > 0)
             {
                 if (E_TYPE == 1)
@@ -387,44 +387,35 @@ namespace ELREREX.Forms._3D
             }
         }
 
+        /// <summary>
+        /// An input that does not parse throws to the caller, so no zones are drawn from the
+        /// model's old inputs.
+        /// </summary>
         private void Kingery_Bulmash()
         {
-            try
-            {
-                // With equivalent index 0 the model is fed the numeric QTNT. Otherwise it is fed
-                // the pressure text, and the model's own QTNT is then written back to the box
-                // below.
-                if (cmb_equivalent.SelectedIndex == 0)
-                    kingery_Bulmash.Properties(txt_effect_weight.Text, txt_explosive_gravity.Text, Convert.ToDouble(txt_explosive_QTNT.Text));
-                else
-                    kingery_Bulmash.Properties(txt_effect_weight.Text, txt_explosive_gravity.Text, txt_explosive_pressure.Text);
+            // With equivalent index 0 the model is fed the numeric QTNT. Otherwise it is fed
+            // the pressure text, and the model's own QTNT is then written back to the box
+            // below.
+            if (cmb_equivalent.SelectedIndex == 0)
+                kingery_Bulmash.Properties(txt_effect_weight.Text, txt_explosive_gravity.Text, Convert.ToDouble(txt_explosive_QTNT.Text));
+            else
+                kingery_Bulmash.Properties(txt_effect_weight.Text, txt_explosive_gravity.Text, txt_explosive_pressure.Text);
 
-                txt_effect_weight_TNT.Text = kingery_Bulmash.get_QTNT_Weight().ToString();
-                txt_explosive_QTNT.Text = kingery_Bulmash.QTNT.ToString();
-                txt_effect_mass.Text = kingery_Bulmash.mass.ToString();
-            }
-            catch
-            {
-
-            }
+            txt_effect_weight_TNT.Text = kingery_Bulmash.get_QTNT_Weight().ToString();
+            txt_explosive_QTNT.Text = kingery_Bulmash.QTNT.ToString();
+            txt_effect_mass.Text = kingery_Bulmash.mass.ToString();
         }
 
         private void Sadovsky()
         {
-            try
-            {
-                if (cmb_equivalent.SelectedIndex == 0)
-                    sadovsky.Properties(txt_effect_weight.Text, txt_explosive_gravity.Text, Convert.ToDouble(txt_explosive_QTNT.Text));
-                else
-                    sadovsky.Properties(txt_effect_weight.Text, txt_explosive_gravity.Text, txt_explosive_pressure.Text);
+            if (cmb_equivalent.SelectedIndex == 0)
+                sadovsky.Properties(txt_effect_weight.Text, txt_explosive_gravity.Text, Convert.ToDouble(txt_explosive_QTNT.Text));
+            else
+                sadovsky.Properties(txt_effect_weight.Text, txt_explosive_gravity.Text, txt_explosive_pressure.Text);
 
-                txt_effect_weight_TNT.Text = sadovsky.get_QTNT_Weight().ToString();
-                txt_explosive_QTNT.Text = sadovsky.QTNT.ToString();
-                txt_effect_mass.Text = sadovsky.mass.ToString();
-            }
-            catch
-            {
-            }
+            txt_effect_weight_TNT.Text = sadovsky.get_QTNT_Weight().ToString();
+            txt_explosive_QTNT.Text = sadovsky.QTNT.ToString();
+            txt_effect_mass.Text = sadovsky.mass.ToString();
         }
 
         private void Learning()
@@ -490,7 +481,14 @@ namespace ELREREX.Forms._3D
 
         private void btn_tool_run_Click(object sender, RoutedEventArgs e)
         {
-            Run();
+            try
+            {
+                Run();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
         }
 
         private void btn_tool_components_Click(object sender, RoutedEventArgs e)
@@ -586,9 +584,9 @@ namespace ELREREX.Forms._3D
             }
             catch { }
 
-            // If the cursor position could not be read, the previous coordinates are shown again.
-            // Before the first successful read they are null and this line throws.
-            lbl_point.Content = camera_x.ToString() + "," + camera_y.ToString() + "," + camera_z.ToString();
+            // If the cursor position could not be read, the previous coordinates are shown again;
+            // before the first successful read they are empty.
+            lbl_point.Content = camera_x + "," + camera_y + "," + camera_z;
             txt_general_x.Text = xx;
             txt_general_y.Text = yy;
         }
@@ -600,9 +598,16 @@ namespace ELREREX.Forms._3D
 
         private void txt_effect_weight_TextChanged(object sender, TextChangedEventArgs e)
         {
-            // Any change to weight or mass reruns Sadovsky only, whatever formula is selected. Its
-            // own write-back to txt_effect_mass re-enters this handler.
-            Sadovsky();
+            // Any change to weight or mass refills the boxes from the model that Run would use.
+            // Its own write-back to txt_effect_mass re-enters this handler. Text that does not
+            // parse yet, while the user types, is left to Run to report.
+            try
+            {
+                if (E_TYPE == 1) Learning();
+                else if (cmb_formules.SelectedIndex == 0) Kingery_Bulmash();
+                else Sadovsky();
+            }
+            catch { }
         }
 
         private void txt_reaction_zone_1_KeyDown(object sender, KeyEventArgs e)
@@ -644,13 +649,15 @@ namespace ELREREX.Forms._3D
 
         private void grid_Level_MouseMove(object sender, MouseEventArgs e)
         {
+            // One details window at a time: while it is open, moving over the grid opens no other.
+            if (general_details != null && general_details.IsVisible) return;
+
             // The details window height is the window height minus the level grid height and a
             // fixed 335 offset.
             page_details.Properties(Classes.Models.Types.D3, ((this.Height) - (grid_Level.Height + 335)));
             page_details.txt_weight.Text = txt_effect_weight.Text;
 
-            // A new details window is created and shown, without being modal, on every mouse move
-            // over the level grid.
+            // A new details window is created and shown, without being modal.
             general_details = new Controls.General();
             general_details.Load(page_details.Width, page_details.Height, general_details.Dark);
             general_details.frame.Navigate(page_details);
@@ -828,8 +835,8 @@ namespace ELREREX.Forms._3D
         {
             CubeVisual3D cubeVisual3D = new CubeVisual3D();
 
-            // CursorPosition is nullable. Reading .Value throws when the cursor is not over any
-            // geometry, and this happens before anything is added to the view or the list.
+            // CursorPosition is nullable: with the cursor off the ground plane nothing is placed.
+            if (view_port_3d.CursorPosition == null) return null;
             double x = view_port_3d.CursorPosition.Value.X;
             double y = view_port_3d.CursorPosition.Value.Y;
             double z = view_port_3d.CursorPosition.Value.Z;
@@ -850,9 +857,9 @@ namespace ELREREX.Forms._3D
             double r = Math.Sqrt(Math.Pow(xx - 0, 2) + Math.Pow(yy - 0, 2));
 
             // Blast_Parameters returns null when E_TYPE is neither 1 nor 2, or when the formula
-            // index is not 0 or 1. In that case the next line throws, and the cube has not been
-            // added to the view yet.
+            // index is not 0 or 1. No model gives the object's values then, so nothing is placed.
             var i = Blast_Parameters(r);
+            if (i == null) return null;
 
             double p = i.Item1;
             double f = i.Item2;
@@ -884,25 +891,23 @@ namespace ELREREX.Forms._3D
 
         private void btn_camera_target_top_Click(object sender, RoutedEventArgs e)
         {
-            // The post-increment passes the old value and then steps it. Each press therefore
-            // moves the target to the position reached by the previous press, lagging one step
-            // behind.
-            view_port_3d.CameraController.CameraTarget = new Point3D(left_right, top_bottom++, 0);
+            // Each press steps the target one unit and moves it there.
+            view_port_3d.CameraController.CameraTarget = new Point3D(left_right, ++top_bottom, 0);
         }
 
         private void btn_camera_target_bottom_Click(object sender, RoutedEventArgs e)
         {
-            view_port_3d.CameraController.CameraTarget = new Point3D(left_right, top_bottom--, 0);
+            view_port_3d.CameraController.CameraTarget = new Point3D(left_right, --top_bottom, 0);
         }
 
         private void btn_camera_target_right_Click(object sender, RoutedEventArgs e)
         {
-            view_port_3d.CameraController.CameraTarget = new Point3D(left_right++, top_bottom, 0);
+            view_port_3d.CameraController.CameraTarget = new Point3D(++left_right, top_bottom, 0);
         }
 
         private void btn_camera_target_left_Click(object sender, RoutedEventArgs e)
         {
-            view_port_3d.CameraController.CameraTarget = new Point3D(left_right--, top_bottom, 0);
+            view_port_3d.CameraController.CameraTarget = new Point3D(--left_right, top_bottom, 0);
         }
 
         private void btn_object_human_Click(object sender, RoutedEventArgs e)
