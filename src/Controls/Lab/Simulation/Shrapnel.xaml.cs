@@ -56,18 +56,11 @@ namespace ELREREX.Controls.Lab.Simulation
 
 
 
-        private ChartValues<double> _X1 = new ChartValues<double>();
-        private ChartValues<double> _X2 = new ChartValues<double>();
         private ChartValues<ObservablePoint> _Y1 = new ChartValues<ObservablePoint>();
         private ChartValues<ObservablePoint> _Y2 = new ChartValues<ObservablePoint>();
 
 
 
-        private List<string> _Label_X1 = new List<string>();
-        private List<string> _Label_Y1 = new List<string>();
-
-        private List<string> _Label_X2 = new List<string>();
-        private List<string> _Label_Y2 = new List<string>();
 
         private Random random = new Random(1234);
 
@@ -309,24 +302,12 @@ namespace ELREREX.Controls.Lab.Simulation
 
         private void Reflesh_Chart()
         {
-            _X1.Clear();
             _Y1.Clear();
-            _X2.Clear();
             _Y2.Clear();
 
-            _X1.AddRange(Distance);
             _Y1.AddRange(Distance.Zip(Height, (x, y) => new ObservablePoint(x, y)));
-
-            _X2.AddRange(Ideal_Distance);
             _Y2.AddRange(Ideal_Distance.Zip(Ideal_Height, (x, y) => new ObservablePoint(x, y)));
 
-            // Label lists drop negative values, so their counts can differ from the plotted value
-            // counts.
-            _Label_X1 = Distance.Where(x => x >= 0).Select(x => x.ToString()).ToList();
-            _Label_Y1 = Height.Where(x => x >= 0).Select(x => x.ToString()).ToList();
-
-            _Label_X2 = Ideal_Distance.Where(x => x >= 0).Select(x => x.ToString()).ToList();
-            _Label_Y2 = Ideal_Height.Where(x => x >= 0).Select(x => x.ToString()).ToList();
 
 
             // Each point is plotted at its own computed distance and height.
