@@ -19,7 +19,7 @@ namespace ELREREX.Classes.Equations
         /// <summary>
         /// Upper distance limit in meters for the Sadovsky loop.
         /// </summary>
-        public double anger = 1000;
+        public double range = 1000;
 
         public List<double> list_meters = new List<double>();
 
@@ -134,9 +134,9 @@ namespace ELREREX.Classes.Equations
             return (GPa + 20.9) / 40;
         }
 
-        public double get_kBar_To_Pascal(double kPa)
+        public double get_kBar_To_Pascal(double kBar)
         {
-            return kPa * Math.Pow(10, 8);
+            return kBar * Math.Pow(10, 8);
         }
 
         protected double get_GPa(double pascal)
@@ -144,7 +144,7 @@ namespace ELREREX.Classes.Equations
             return pascal / Math.Pow(10, 9);
         }
 
-        protected double get_Psi_To_Pascal(double pascal)
+        protected double get_Pascal_To_Psi(double pascal)
         {
             return pascal * 0.0001450377;
         }

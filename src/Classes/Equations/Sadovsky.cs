@@ -108,9 +108,9 @@ namespace ELREREX.Classes.Equations
 
             Clear();
 
-            // Runs up to anger meters and stops at the first distance where pressure drops to 1.9
+            // Runs up to range meters and stops at the first distance where pressure drops to 1.9
             // kPa or below. Pressure falls as r grows, so no later meter would pass again.
-            for (int r = 1; r <= anger; r++)
+            for (int r = 1; r <= range; r++)
             {
                 incident_pressure = get_Incident_Pressure(r);
                 time_phase_duration = get_Positive_Phase_Duration(r);
