@@ -90,8 +90,8 @@ namespace ELREREX.Forms.Lab
 
     public void Write_Dataset()
     {
-      string currentPath12 = System.IO.Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
-      string file = (currentPath12 + "\\Scripts\\Learning\\dataset.csv");
+      string currentPath = System.IO.Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
+      string file = (currentPath + "\\Scripts\\Learning\\dataset.csv");
 
       // The grid is refilled before it is written, so the CSV always matches the current tests.
       Write_Dataset_Wave();

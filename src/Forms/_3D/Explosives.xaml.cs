@@ -60,15 +60,15 @@ namespace ELREREX.Forms._3D
             // When types matches neither value, the click does nothing and the window stays open.
             if (types == Types.D3)
             {
-                var table = (Panel)db.getWindow("Panel_3D");
-                table.Select(E_ID);
-                table.general.Close();
+                var panel = (Panel)db.getWindow("Panel_3D");
+                panel.Select(E_ID);
+                panel.general.Close();
             }
             else if (types == Types.MAP)
             {
-                var table = (Map.Panel)db.getWindow("Panel_MAP");
-                table.Select(E_ID);
-                table.general.Close();
+                var panel = (Map.Panel)db.getWindow("Panel_MAP");
+                panel.Select(E_ID);
+                panel.general.Close();
             }
         }
         private void dataGrid_explosive_equivalent_SelectedCellsChanged(object sender, SelectedCellsChangedEventArgs e)

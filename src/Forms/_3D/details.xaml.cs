@@ -40,25 +40,25 @@ namespace ELREREX.Forms._3D {
             try {
                 // Each argument is a radius, turned into the disc area pi*r²; r=10 gives about
                 // 314.16.
-                double area11 = Math.Pow(double.Parse(area1), 2) * Math.PI;
-                double area22 = Math.Pow(double.Parse(area2), 2) * Math.PI;
-                double area33 = Math.Pow(double.Parse(area3), 2) * Math.PI;
-                double area44 = Math.Pow(double.Parse(area4), 2) * Math.PI;
+                double disc_area1 = Math.Pow(double.Parse(area1), 2) * Math.PI;
+                double disc_area2 = Math.Pow(double.Parse(area2), 2) * Math.PI;
+                double disc_area3 = Math.Pow(double.Parse(area3), 2) * Math.PI;
+                double disc_area4 = Math.Pow(double.Parse(area4), 2) * Math.PI;
 
-                lbl_level_1_area.Content = $"{area11}";
+                lbl_level_1_area.Content = $"{disc_area1}";
                 lbl_level_1_pressure.Content = $"{pressure1}";
 
                 // Level 2 is the ring between radius 1 and radius 2; r1=10 and r2=20 give 1256.64
                 // - 314.16 = 942.48.
-                lbl_level_2_area.Content = $"{area22 - area11}";
+                lbl_level_2_area.Content = $"{disc_area2 - disc_area1}";
                 lbl_level_2_pressure.Content = $"{pressure2}";
 
                 // Each ring is its disc less the disc inside it; r2=20 and r3=30 give 2827.43 -
                 // 1256.64 = 1570.80.
-                lbl_level_3_area.Content = $"{area33 - area22}";
+                lbl_level_3_area.Content = $"{disc_area3 - disc_area2}";
                 lbl_level_3_pressure.Content = $"{pressure3}";
 
-                lbl_level_4_area.Content = $"{area44 - area33}";
+                lbl_level_4_area.Content = $"{disc_area4 - disc_area3}";
                 lbl_level_4_pressure.Content = $"{pressure4}";
             }
             catch {

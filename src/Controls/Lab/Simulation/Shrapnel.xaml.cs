@@ -56,8 +56,8 @@ namespace ELREREX.Controls.Lab.Simulation
 
 
 
-        private ChartValues<ObservablePoint> _Y1 = new ChartValues<ObservablePoint>();
-        private ChartValues<ObservablePoint> _Y2 = new ChartValues<ObservablePoint>();
+        private ChartValues<ObservablePoint> Drag_Points = new ChartValues<ObservablePoint>();
+        private ChartValues<ObservablePoint> Ideal_Points = new ChartValues<ObservablePoint>();
 
 
 
@@ -302,11 +302,11 @@ namespace ELREREX.Controls.Lab.Simulation
 
         private void Reflesh_Chart()
         {
-            _Y1.Clear();
-            _Y2.Clear();
+            Drag_Points.Clear();
+            Ideal_Points.Clear();
 
-            _Y1.AddRange(Distance.Zip(Height, (x, y) => new ObservablePoint(x, y)));
-            _Y2.AddRange(Ideal_Distance.Zip(Ideal_Height, (x, y) => new ObservablePoint(x, y)));
+            Drag_Points.AddRange(Distance.Zip(Height, (x, y) => new ObservablePoint(x, y)));
+            Ideal_Points.AddRange(Ideal_Distance.Zip(Ideal_Height, (x, y) => new ObservablePoint(x, y)));
 
 
 
@@ -316,14 +316,14 @@ namespace ELREREX.Controls.Lab.Simulation
                 new LineSeries
                 {
                     Title = "Drag",
-                    Values = _Y1,
+                    Values = Drag_Points,
       
                     PointGeometry = null
                 },
                 new LineSeries
                 {
                     Title = "Ideal",
-                    Values = _Y2,
+                    Values = Ideal_Points,
       
                     PointGeometry = null
                 }
