@@ -1,6 +1,3 @@
-#pragma warning disable CS8981
-#pragma warning restore CS8981
-
 namespace ELREREX.Forms.Lab
 {
   using System;
