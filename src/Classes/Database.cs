@@ -45,7 +45,7 @@ namespace ELREREX.Classes
             {
                 sqlCon.Open();
             }
-            catch (Exception ex) { MessageBox.Show("Bağlantı hatası: " + ex.Message.ToString()); }
+            catch (Exception ex) { MessageBox.Show("Bağlantı hatası: " + ex.Message); }
         }
 
 
@@ -70,7 +70,7 @@ namespace ELREREX.Classes
             {
                
                 // The query text runs as given, with no parameters.
-                sqlCom = new SqlCommand(query, sqlCon);;
+                sqlCom = new SqlCommand(query, sqlCon);
 
                 sqlReader = sqlCom.ExecuteReader();
                 list = new List<xy>();
@@ -105,7 +105,7 @@ namespace ELREREX.Classes
             try
             {
 
-                sqlCom = new SqlCommand(query, sqlCon); ;
+                sqlCom = new SqlCommand(query, sqlCon);
 
                 sqlReader = sqlCom.ExecuteReader();
                 list_dataset_center = new List<Dataset_Center>();
@@ -138,7 +138,7 @@ namespace ELREREX.Classes
             try
             {
 
-                sqlCom = new SqlCommand(query, sqlCon); ;
+                sqlCom = new SqlCommand(query, sqlCon);
 
                 sqlReader = sqlCom.ExecuteReader();
                 list_dataset_distance = new List<Dataset_Distance>();
@@ -226,7 +226,7 @@ namespace ELREREX.Classes
             }
             catch { value = null; }
             // Null means no row, a missing column or a DBNull value.
-            return value != null ? value : null;
+            return value;
         }
 
         public double getValueDouble(string query, int index)
@@ -339,7 +339,7 @@ namespace ELREREX.Classes
                  value_count = dataTable.Rows[0].Field<Int32>(0);
             }catch { }
 
-            return value_count > 0 ? true : false;
+            return value_count > 0;
 
 
         }

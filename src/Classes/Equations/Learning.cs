@@ -248,7 +248,7 @@ namespace ELREREX.Classes.Equations
                     for (int i = 0; i < list.Length; i++)
                     {
                         // The predictor prints dot decimals, whatever the culture.
-                        y[i] = Double.Parse(list[i].ToString(), System.Globalization.CultureInfo.InvariantCulture);
+                        y[i] = Double.Parse(list[i], System.Globalization.CultureInfo.InvariantCulture);
                     }
 
                     get_Wave_Formule_Power();

@@ -182,9 +182,9 @@ namespace ELREREX.Classes.Equations
             double temp1 = 0.95 * (Math.Pow(TNT_Eq * weight, 1.0 / 3.0) / r);
             // Example: E = 1, r = 10 gives 0.095 + 0.039 + 0.013 = 0.147 atm, which is about 14.9
             // kPa.
-            double temp2 = 3.9 * (Math.Pow(TNT_Eq * weight, 2.0 / 3.0) / (Math.Pow(r, 2.0f)));
+            double temp2 = 3.9 * (Math.Pow(TNT_Eq * weight, 2.0 / 3.0) / (Math.Pow(r, 2.0)));
             // r = 0 divides by zero and gives infinite pressure.
-            double temp3 = 13.0f * ((TNT_Eq * weight) / Math.Pow(r, 3.0f));
+            double temp3 = 13.0 * ((TNT_Eq * weight) / Math.Pow(r, 3.0));
             double sonuc = temp1 + temp2 + temp3;
 
 
@@ -195,7 +195,7 @@ namespace ELREREX.Classes.Equations
         private double get_Positive_Phase_Duration(double r)
         {
             //Teta.o=1.3.{(E/4/3.PI)^(1/6).r^(1/2)}.10^(-3)
-            double temp1 = 1.3 * Math.Pow(get_TNT_EQ() * weight, 1.0 / 6.0) * Math.Sqrt(r) * Math.Pow(10, -3.0f);
+            double temp1 = 1.3 * Math.Pow(get_TNT_EQ() * weight, 1.0 / 6.0) * Math.Sqrt(r) * Math.Pow(10, -3.0);
             // Converts seconds to milliseconds.
             return temp1 * 1000;
         }

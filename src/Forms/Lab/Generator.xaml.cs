@@ -77,9 +77,9 @@ namespace ELREREX.Forms.Lab
                                 new Dataset_Distance()
                                 {
                                     weight = weight.ToString(),
-                                    pressure = data.Item1.ToString(),
+                                    pressure = data.Item1,
                                     distance = distance.ToString(),
-                                    time = data.Item2.ToString()
+                                    time = data.Item2
                                 });
                         }
                     }
@@ -144,7 +144,7 @@ namespace ELREREX.Forms.Lab
 
             if (result == System.Windows.Forms.DialogResult.OK)
             {
-                txt_path.Text = folderBrowserDialog.SelectedPath.ToString();
+                txt_path.Text = folderBrowserDialog.SelectedPath;
             }
         }
 
@@ -171,7 +171,7 @@ namespace ELREREX.Forms.Lab
         /// </summary>
         Tuple<string, string> dataset(double weight, double distance, double equivalent)
         {
-            int cmb_equations_index = Convert.ToInt32(cmb_equations.SelectedIndex);
+            int cmb_equations_index = cmb_equations.SelectedIndex;
 
             if (cmb_equations_index == 0) // KINGERY-BULMASH
             {
@@ -235,7 +235,7 @@ namespace ELREREX.Forms.Lab
                     new SqlParameter() { ParameterName = "@description", SqlDbType = SqlDbType.NVarChar, Value = cmb_equations.Text },
                     new SqlParameter() { ParameterName = "@weight", SqlDbType = SqlDbType.Float, Value = Convert.ToDouble(data.weight) },
                     new SqlParameter() { ParameterName = "@pressure", SqlDbType = SqlDbType.Float, Value = Convert.ToDouble(data.pressure) },
-                    new SqlParameter() { ParameterName = "@temp", SqlDbType = SqlDbType.Float, Value = Convert.ToDouble("0") },
+                    new SqlParameter() { ParameterName = "@temp", SqlDbType = SqlDbType.Float, Value = 0.0 },
                     new SqlParameter() { ParameterName = "@time", SqlDbType = SqlDbType.Float, Value = Convert.ToDouble(data.time) }
                 };
 

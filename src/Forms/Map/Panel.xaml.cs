@@ -200,7 +200,7 @@ namespace ELREREX.Forms.Map
                     // Select runs after the Map row's ex_QTNT is loaded, so for a LAB or EQ
                     // explosive the stored equivalent is replaced by the value from the
                     // explosive's own tables.
-                    Select((int)E_ID);
+                    Select(E_ID);
 
                     // Run needs the weight, the equivalent and E_TYPE, so it must come after the
                     // fields above and after Select.
@@ -310,7 +310,7 @@ namespace ELREREX.Forms.Map
                         levelArea4 = sadovsky.get_Level_Area(sadovsky.get_Effect_Area(), 4);
                     }
                 }
-                page_details.Load(levelArea1, level1.ToString(), levelArea2, level2.ToString(), levelArea3, level3.ToString(), levelArea4, level4.ToString());
+                page_details.Load(levelArea1, level1, levelArea2, level2, levelArea3, level3, levelArea4, level4);
             }
             catch { }
         }

@@ -144,7 +144,7 @@ namespace ELREREX.Forms.Panel
                             new SqlParameter { ParameterName = "@O_ID", SqlDbType = System.Data.SqlDbType.Int, Value = O_ID },
                             new SqlParameter { ParameterName = "@Description", SqlDbType = System.Data.SqlDbType.NVarChar, Value = txt_3d_description.Text },
                             new SqlParameter { ParameterName = "@general_Line", SqlDbType = System.Data.SqlDbType.Real, Value = 0.01 },
-                            new SqlParameter { ParameterName = "@general_Area", SqlDbType = System.Data.SqlDbType.Real, Value = (500 * 1.0) },
+                            new SqlParameter { ParameterName = "@general_Area", SqlDbType = System.Data.SqlDbType.Real, Value = 500.0 },
                             new SqlParameter { ParameterName = "@Status", SqlDbType = System.Data.SqlDbType.Real, Value = 1 },
                             new SqlParameter { ParameterName = "@Type", SqlDbType = System.Data.SqlDbType.Real, Value = 1 }
                         }; 

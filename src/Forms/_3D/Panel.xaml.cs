@@ -329,8 +329,8 @@ namespace ELREREX.Forms._3D
             // The grid is sized to 1.5 times the zone distance so the outermost ring has margin.
             // When neither branch sets a new value, distance keeps its previous value (initially
             // 0, which gives a zero-size grid). Lab results always use a fixed 50.
-            gridLinesVisual3D.Width = Convert.ToDouble(distance * 1.5);
-            gridLinesVisual3D.Length = Convert.ToDouble(distance * 1.5);
+            gridLinesVisual3D.Width = distance * 1.5;
+            gridLinesVisual3D.Length = distance * 1.5;
         }
 
         private void Levels()
@@ -427,7 +427,7 @@ namespace ELREREX.Forms._3D
 
                 // The lab model takes no equivalent value. Its activation and environment come
                 // from the single Settings row.
-                learning.Properties(txt_effect_weight.Text, txt_explosive_gravity.Text, (string)null);
+                learning.Properties(txt_effect_weight.Text, txt_explosive_gravity.Text, null);
                 learning.Property(activation, environment);
                 txt_effect_mass.Text = learning.mass.ToString();
             }
@@ -475,7 +475,7 @@ namespace ELREREX.Forms._3D
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message.ToString());
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -632,13 +632,13 @@ namespace ELREREX.Forms._3D
 
                     var r = kingery_Bulmash.get_Reaction(value, lvl);
 
-                    txt_reaction_zone_1.Text = r.Item2.ToString();
-                    txt_reaction_zone_2.Text = r.Item3.ToString();
-                    txt_reaction_zone_3.Text = r.Item4.ToString();
-                    txt_reaction_zone_4.Text = r.Item5.ToString();
-                    txt_effect_weight.Text = r.Item1.ToString();
+                    txt_reaction_zone_1.Text = r.Item2;
+                    txt_reaction_zone_2.Text = r.Item3;
+                    txt_reaction_zone_3.Text = r.Item4;
+                    txt_reaction_zone_4.Text = r.Item5;
+                    txt_effect_weight.Text = r.Item1;
                     Run();
-                    MessageBox.Show("Weight: " + r.Item1.ToString());
+                    MessageBox.Show("Weight: " + r.Item1);
                 }
                 catch (Exception ex)
                 {
@@ -677,7 +677,7 @@ namespace ELREREX.Forms._3D
                     new SqlParameter(){ParameterName="@ex_Gravity",SqlDbType=SqlDbType.Float, Value=Convert.ToDouble(txt_explosive_gravity.Text)},
                     new SqlParameter(){ParameterName="@ex_Atm",SqlDbType=SqlDbType.Float, Value=Convert.ToDouble(txt_explosive_atm.Text)},
 
-                    new SqlParameter(){ParameterName="@ex_GPa",SqlDbType=SqlDbType.Float, Value=Convert.ToDouble(0.0)},
+                    new SqlParameter(){ParameterName="@ex_GPa",SqlDbType=SqlDbType.Float, Value=0.0},
                     new SqlParameter(){ParameterName="@ex_QTNT",SqlDbType=SqlDbType.Float, Value=Convert.ToDouble(txt_explosive_QTNT.Text)},
                     new SqlParameter(){ParameterName="@ex_Pressure",SqlDbType=SqlDbType.Float, Value=Convert.ToDouble(txt_explosive_pressure.Text)},
 
@@ -781,17 +781,17 @@ namespace ELREREX.Forms._3D
                 else if (ef.level == 2)
                 {
                     p += 2;
-                    draw_Circle(ef.distance, new byte[] { 255, byte.Parse("255"), p, p });
+                    draw_Circle(ef.distance, new byte[] { 255, 255, p, p });
                 }
                 else if (ef.level == 3)
                 {
                     k += 3;
-                    draw_Circle(ef.distance, new byte[] { 255, byte.Parse("255"), k, byte.Parse("20") });
+                    draw_Circle(ef.distance, new byte[] { 255, 255, k, 20 });
                 }
                 else if (ef.level == 4)
                 {
                     m += 4;
-                    draw_Circle(ef.distance, new byte[] { 255, m, byte.Parse("170"), m });
+                    draw_Circle(ef.distance, new byte[] { 255, m, 170, m });
                 }
 
                 if (p >= 85) p = 85;
@@ -839,7 +839,6 @@ namespace ELREREX.Forms._3D
             if (view_port_3d.CursorPosition == null) return null;
             double x = view_port_3d.CursorPosition.Value.X;
             double y = view_port_3d.CursorPosition.Value.Y;
-            double z = view_port_3d.CursorPosition.Value.Z;
 
             cubeVisual3D.SetName(name);
             // Z is forced to 0 so every placed object sits on the ground plane, whatever depth the
@@ -848,13 +847,9 @@ namespace ELREREX.Forms._3D
 
             cubeVisual3D.Fill = new SolidColorBrush(color);
 
-            double xx = cubeVisual3D.Center.X;
-            double yy = cubeVisual3D.Center.Y;
-            double zz = cubeVisual3D.Center.Z;
-
             // Straight-line distance on the ground plane from the charge at the origin; every
             // Incident, Reflected and Time value stored for the object comes from this r.
-            double r = Math.Sqrt(Math.Pow(xx - 0, 2) + Math.Pow(yy - 0, 2));
+            double r = Math.Sqrt(Math.Pow(x, 2) + Math.Pow(y, 2));
 
             // Blast_Parameters returns null when E_TYPE is neither 1 nor 2, or when the formula
             // index is not 0 or 1. No model gives the object's values then, so nothing is placed.

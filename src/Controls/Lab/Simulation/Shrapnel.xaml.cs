@@ -358,7 +358,7 @@ namespace ELREREX.Controls.Lab.Simulation
 
             // Spider values are the per-run drag ranges, scaled through get_Normalize; there is
             // one axis per forecast run.
-            S_Distance = Distance_Forecast.Select(x => Convert.ToDouble(x)).ToList();
+            S_Distance = Distance_Forecast.ToList();
 
             S_Distance = methods.get_Normalize(S_Distance, 1);
 
