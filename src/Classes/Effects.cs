@@ -20,7 +20,7 @@ namespace ELREREX.Classes
             if(pressure < get_Psi_To_kPa(1))
             {
                 level = 1;
-                if(type == 1)
+                if(type == (int)Models.Effect_Types.Human)
                     return "Light injuries from fragments occur.";
                 else
                     return "Window glass shatters ";
@@ -28,7 +28,7 @@ namespace ELREREX.Classes
             else if (pressure >= get_Psi_To_kPa(1) && pressure < get_Psi_To_kPa(2))
             {
                 level = 2;
-                if (type == 1)
+                if (type == (int)Models.Effect_Types.Human)
                     return "People injured by flying glass and debris";
                 else
                     return "Moderate damage to houses(windows and doors blown out and severe damage to roofs) ";
@@ -36,7 +36,7 @@ namespace ELREREX.Classes
             else if (pressure >= get_Psi_To_kPa(2) && pressure < get_Psi_To_kPa(3))
             {
                 level = 3;
-                if (type == 1)
+                if (type == (int)Models.Effect_Types.Human)
                     return "Serious injuries are common, fatalities may occur ";
                 else
                     return "Residential structures collapse";
@@ -44,7 +44,7 @@ namespace ELREREX.Classes
             else if (pressure >= get_Psi_To_kPa(3) && pressure < get_Psi_To_kPa(5))
             {
                 level = 4;
-                if (type == 1)
+                if (type == (int)Models.Effect_Types.Human)
                     return "Injuries are universal,fatalities are widespread ";
                 else
                     return "Most buildings collapse";
@@ -52,7 +52,7 @@ namespace ELREREX.Classes
             else if (pressure >= get_Psi_To_kPa(5) && pressure < get_Psi_To_kPa(10))
             {
                 level = 5;
-                if (type == 1)
+                if (type == (int)Models.Effect_Types.Human)
                     return "Most people are killed";
                 else
                     return "Reinforced concrete buildings are severely damaged or demolished ";
@@ -60,7 +60,7 @@ namespace ELREREX.Classes
             else if (pressure >= get_Psi_To_kPa(10) && pressure < get_Psi_To_kPa(20))
             {
                 level = 6;
-                if (type == 1)
+                if (type == (int)Models.Effect_Types.Human)
                     return "Fatalities approach 100%";
                 else
                     return "Heavily built concrete buildings are severely damaged or demolished ";
@@ -68,7 +68,7 @@ namespace ELREREX.Classes
             else if (pressure >= get_Psi_To_kPa(20))
             {
                 level = 6;
-                if (type == 1)
+                if (type == (int)Models.Effect_Types.Human)
                     return "High death.";
                 else
                     return "High demolition";

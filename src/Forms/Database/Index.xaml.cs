@@ -70,15 +70,15 @@ namespace ELREREX.Forms.Database {
         //----------------------------------------------------------------------------//
         /// <summary> Action Equivalent. <summary/>
         /// <param name="ID"> int ID. </param>
-        /// <param name="type"> int type. </param>
-        public void Action_Equivalent(int ID, int type) {
-            // Type 1 inserts from the form fields and type 3 deletes the row with the given ID;
-            // any other type runs no command and reports "Not saved.".
+        /// <param name="type"> add or delete. </param>
+        public void Action_Equivalent(int ID, Classes.Operation_Types type) {
+            // Add inserts from the form fields and delete deletes the row with the given ID; any
+            // other type runs no command and reports "Not saved.".
             try {
                 bool saved = false;
 
                 //save
-                if (type == 1) {
+                if (type == Classes.Operation_Types.add) {
                     // On a parse failure the inner catch leaves the list null and setCommand still
                     // runs with it.
                     List<SqlParameter> parameters = null;
@@ -111,7 +111,7 @@ namespace ELREREX.Forms.Database {
                     saved = db.setCommand(@"insert into Equivalents (E_ID,density,moles,heat,pressure,Detonation_Velocity,TNT_n,TNT_Q,TNT_p,TNT_D,TNT_Mean,Gurney) values(@E_ID,@density,@moles,@heat,@pressure,@Detonation_Velocity,@TNT_n,@TNT_Q,@TNT_p,@TNT_D,@TNT_Mean,@Gurney)", parameters);
                 }
                 //delete
-                else if (type == 3) {
+                else if (type == Classes.Operation_Types.delete) {
                     // ID comes from equivalent_ID, which is still 0 if no row was ever selected.
                     saved = db.setCommand(@"delete from Equivalents where id=@id", new List<SqlParameter> {
                                 new SqlParameter { ParameterName = "@id", SqlDbType = SqlDbType.Int, Value = ID },
@@ -136,13 +136,13 @@ namespace ELREREX.Forms.Database {
         //----------------------------------------------------------------------------//
         /// <summary> Action_Explosive. <summary/>
         /// <param name="ID"> int ID. </param>
-        /// <param name="type"> int type. </param>
-        public void Action_Explosive(int ID, int type) {
+        /// <param name="type"> add or delete. </param>
+        public void Action_Explosive(int ID, Classes.Operation_Types type) {
             try {
                 bool saved = false;
 
                 //save
-                if (type == 1) {
+                if (type == Classes.Operation_Types.add) {
                     // Same pattern as Action_Equivalent: a failure here leaves the list null.
                     List<SqlParameter> parameters = null;
                     try {
@@ -161,7 +161,7 @@ namespace ELREREX.Forms.Database {
                     saved = db.setCommand(@"insert into Explosive (name,description,type) values(@name,@description,@type)", parameters);
                 }
                 //delete
-                else if (type == 3) {
+                else if (type == Classes.Operation_Types.delete) {
                     // ID comes from explosive_ID, which is still 0 if no row was ever selected.
                     saved = db.setCommand(@"delete from Explosive where id=@id", new List<SqlParameter> {
                                 new SqlParameter { ParameterName = "@id", SqlDbType = SqlDbType.Int, Value = ID },
@@ -261,7 +261,7 @@ namespace ELREREX.Forms.Database {
         /// <param name="sender"> object sender. </param>
         /// <param name="e"> object e.</param>
         private void context_menu_explosive_delete_Click(object sender, RoutedEventArgs e) {
-            Action_Explosive(explosive_ID, 3);
+            Action_Explosive(explosive_ID, Classes.Operation_Types.delete);
         }
 
         //----------------------------------------------------------------------------//
@@ -269,8 +269,8 @@ namespace ELREREX.Forms.Database {
         /// <param name="sender"> object sender. </param>
         /// <param name="e"> object e.</param>
         private void btn_equivalents_save_Click(object sender, RoutedEventArgs e) {
-            // -1 is ignored for inserts; only type 1 matters here.
-            Action_Equivalent(-1, 1);
+            // -1 is ignored for inserts.
+            Action_Equivalent(-1, Classes.Operation_Types.add);
         }
 
         //----------------------------------------------------------------------------//
@@ -278,7 +278,7 @@ namespace ELREREX.Forms.Database {
         /// <param name="sender"> object sender. </param>
         /// <param name="e"> object e.</param>
         private void context_menu_equivalent_delete_Click(object sender, RoutedEventArgs e) {
-            Action_Equivalent(equivalent_ID, 3);
+            Action_Equivalent(equivalent_ID, Classes.Operation_Types.delete);
         }
 
         //----------------------------------------------------------------------------//
@@ -304,7 +304,7 @@ namespace ELREREX.Forms.Database {
         /// <param name="e"> object e.</param>
         private void btn_expslosive_save_Click(object sender, RoutedEventArgs e) {
             // -1 is ignored for inserts.
-            Action_Explosive(-1, 1);
+            Action_Explosive(-1, Classes.Operation_Types.add);
         }
     }
 }

@@ -22,7 +22,7 @@ namespace ELREREX.Forms.Lab
     public int ID = -1;
     public int E_ID = -1;
     public int D_ID = -1;
-    private int type;
+    private Operation_Types type;
     private bool status = false;
 
     /// <summary>
@@ -58,9 +58,8 @@ namespace ELREREX.Forms.Lab
     {
       this.ID = ID;
       this.E_ID = E_ID;
-      // The type number decides the SQL in Actions: 1 insert, 2 update, 3 delete. This assumes
-      // Operation_Types has those values.
-      this.type = (int)type;
+      // The type decides the SQL in Actions: insert, update or delete.
+      this.type = type;
 
       if (Operation_Types.add == type)
         btn_operation.Content = "INSERT";
@@ -109,11 +108,11 @@ namespace ELREREX.Forms.Lab
             new SqlParameter() { ParameterName = "@temp",SqlDbType = SqlDbType.Float, Value = Convert.ToDouble(txt_temp.Text) }
           };
 
-        if (type == 1)
+        if (type == Operation_Types.add)
         { status = db.setCommand("insert into Lab_Test (E_ID,D_ID,title,description,weight,pressure,time,temp) values(@E_ID,@D_ID,@title,@description,@weight,@pressure,@time,@temp)", parameters); }
-        else if (type == 2)
+        else if (type == Operation_Types.update)
         { status = db.setCommand("update Lab_Test set E_ID=@E_ID,D_ID=@D_ID,title=@title,description=@description,weight=@weight,pressure=@pressure,time=@time,temp=@temp where id=" + ID, parameters); }
-        else if (type == 3)
+        else if (type == Operation_Types.delete)
         { status = db.setCommand("delete from Lab_Test where id=" + ID); }
 
 

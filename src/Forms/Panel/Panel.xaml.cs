@@ -71,7 +71,7 @@ namespace ELREREX.Forms.Panel
             O_ID = int.Parse(operations_values["Id"].ToString());
             A_ID = int.Parse(operations_values["A_ID"].ToString());
             int type = db.getValueInteger("select Type from View_Operations where Id=" + O_ID, 0);
-            if(type==1)
+            if (type == (int)Classes.Models.Types.D3)
             {
                 ELREREX.Forms._3D.Panel panel = new ELREREX.Forms._3D.Panel();
                 // A missing D3D row gives ID 0, and the view is still opened with it.
@@ -79,7 +79,7 @@ namespace ELREREX.Forms.Panel
                 panel.Load(ID,A_ID,O_ID);
                 panel.Show();
             }
-            else if (type == 2)
+            else if (type == (int)Classes.Models.Types.MAP)
             {
                 ELREREX.Forms.Map.Panel panel = new ELREREX.Forms.Map.Panel();
                 int ID = db.getValueInteger("select id from Map where O_ID=" + O_ID, 0);

@@ -161,14 +161,14 @@ namespace ELREREX.Forms._3D
             // every caller shows the message.
             if (double.Parse(txt_effect_weight.Text) > 0)
             {
-                if (E_TYPE == 1)
+                if (E_TYPE == (int)Types.LAB)
                 {
                     Learning();
                     learning.Calculate(E_ID.ToString(), db.get_Distance(E_ID.ToString()));
                     draw_Effect(learning.get_Effect_Area());
                     Levels();
                 }
-                else if (E_TYPE == 2)
+                else if (E_TYPE == (int)Types.EQ)
                 {
                     // The formula and equivalent choices are copied back to the 1-based fields
                     // here, so Save stores what was last run rather than what is currently
@@ -223,14 +223,14 @@ namespace ELREREX.Forms._3D
 
             lbl_select_explosive.Content = db.getValueString("select name from Explosive where id=" + E_ID, 0);
 
-            if (E_TYPE == 1)
+            if (E_TYPE == (int)Types.LAB)
             {
                 txt_select_explosive_type.Text = "LAB";
                 // The lab equivalent is taken from the newest lab result row for this explosive
                 // (highest id).
                 txt_explosive_QTNT.Text = db.getValueDouble("select top 1 Equivalent from Lab_Result_Center where E_ID=" + this.E_ID + " order by id desc", 0).ToString();
             }
-            else if (E_TYPE == 2)
+            else if (E_TYPE == (int)Types.EQ)
             {
                 txt_select_explosive_type.Text = "EQ";
                 // The stored pressure is in kBar. The text box holds Pascals, so later
@@ -256,11 +256,11 @@ namespace ELREREX.Forms._3D
         /// </summary>
         public Tuple<double, double, double> Blast_Parameters(double r)
         {
-            if (E_TYPE == 1)
+            if (E_TYPE == (int)Types.LAB)
             {
                 return Tuple.Create(learning.get_Incident(r), learning.get_Reflected(r), learning.get_Time(r));
             }
-            else if (E_TYPE == 2)
+            else if (E_TYPE == (int)Types.EQ)
             {
                 if (cmb_formules.SelectedIndex == 0)
                 {
@@ -276,11 +276,11 @@ namespace ELREREX.Forms._3D
 
         public List<Classes.Models.Parameters> get_Parameters(double r,double weight)
         {
-            if (E_TYPE == 1)
+            if (E_TYPE == (int)Types.LAB)
             {
                 return learning.get_Parameters(r, weight);
             }
-            else if (E_TYPE == 2)
+            else if (E_TYPE == (int)Types.EQ)
             {
                 if (cmb_formules.SelectedIndex == 0)
                 {
@@ -304,11 +304,11 @@ namespace ELREREX.Forms._3D
             view_port_3d.Children.Add(new SunLight());
             view_port_3d.Children.Add(gridLinesVisual3D);
 
-            if (E_TYPE == 1)
+            if (E_TYPE == (int)Types.LAB)
             {
                 distance = 50;
             }
-            else if (E_TYPE == 2)
+            else if (E_TYPE == (int)Types.EQ)
             {
                 if (cmb_formules.SelectedIndex == 0)
                 {
@@ -337,7 +337,7 @@ namespace ELREREX.Forms._3D
         {
             try
             {
-                if (E_TYPE == 1)
+                if (E_TYPE == (int)Types.LAB)
                 {
                     lbl_level_1.Content = learning.get_Level_Pressure(learning.get_Effect_Area(), 1);
                     lbl_level_2.Content = learning.get_Level_Pressure(learning.get_Effect_Area(), 2);
@@ -349,7 +349,7 @@ namespace ELREREX.Forms._3D
                     txt_level_3_area.Text = learning.get_Level_Area(learning.get_Effect_Area(), 3);
                     txt_level_4_area.Text = learning.get_Level_Area(learning.get_Effect_Area(), 4);
                 }
-                else if (E_TYPE == 2)
+                else if (E_TYPE == (int)Types.EQ)
                 {
                     if (cmb_formules.SelectedIndex == 0)
                     {
@@ -515,7 +515,7 @@ namespace ELREREX.Forms._3D
             }
             page.Values(cmb_formules.Text, txt_effect_weight.Text, lbl_select_explosive.Content.ToString());
 
-            if (E_TYPE == 1)
+            if (E_TYPE == (int)Types.LAB)
             {
                 page.dataGrid_blast.ItemsSource = learning.get_List();
                 page.Values("LAB", txt_effect_weight.Text, lbl_select_explosive.Content.ToString());
@@ -603,7 +603,7 @@ namespace ELREREX.Forms._3D
             // parse yet, while the user types, is left to Run to report.
             try
             {
-                if (E_TYPE == 1) Learning();
+                if (E_TYPE == (int)Types.LAB) Learning();
                 else if (cmb_formules.SelectedIndex == 0) Kingery_Bulmash();
                 else Sadovsky();
             }
@@ -851,7 +851,7 @@ namespace ELREREX.Forms._3D
             // Incident, Reflected and Time value stored for the object comes from this r.
             double r = Math.Sqrt(Math.Pow(x, 2) + Math.Pow(y, 2));
 
-            // Blast_Parameters returns null when E_TYPE is neither 1 nor 2, or when the formula
+            // Blast_Parameters returns null when E_TYPE is neither LAB nor EQ, or when the formula
             // index is not 0 or 1. No model gives the object's values then, so nothing is placed.
             var i = Blast_Parameters(r);
             if (i == null) return null;

@@ -81,12 +81,12 @@ namespace ELREREX.Controls.Lab.Simulation
             }
         }
         /// <summary>
-        /// Always calls the general lookup with category 2, then reads the level that the lookup
-        /// leaves behind through get_Level.
+        /// Always calls the general lookup with the structure category, then reads the level that
+        /// the lookup leaves behind through get_Level.
         /// </summary>
         private void Struct()
         {
-            effect.get_General(pressure, 2);
+            effect.get_General(pressure, (int)Effect_Types.Struct);
             level = effect.get_Level();
 
             switch (level)

@@ -222,10 +222,9 @@ namespace ELREREX.Controls.Lab.Simulation
                     time_interval++;
                 } while (Height[time_interval - 1] > 0);
             }
-            // Removes the last step, which carried the fragment below ground; this assumes the
-            // step is still 0.01.
-            time = time - 0.01;
-            ideal_time = ideal_time - 0.01;
+            // Removes the last step, which carried the fragment below ground.
+            time = time - REFLESH_RATE;
+            ideal_time = ideal_time - REFLESH_RATE;
 
             if (forecast == false)
             {
