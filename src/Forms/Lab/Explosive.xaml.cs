@@ -57,11 +57,11 @@ namespace ELREREX.Forms.Lab
     {
       // A cleared selection (Load resets the grid) means no row is chosen.
       if (dataGrid_lab_explosive.SelectedItems.Count == 0) { E_ID = -1; return; }
-      var selectedItems = (DataRowView)dataGrid_lab_explosive.SelectedItems[0];
-      int cellID = dataGrid_lab_explosive.CurrentCell.Column.DisplayIndex;
+      var selectedRow = (DataRowView)dataGrid_lab_explosive.SelectedItems[0];
+      int columnIndex = dataGrid_lab_explosive.CurrentCell.Column.DisplayIndex;
       // The first column of the selected row is read as the explosive id. Delete and select both
       // act on this value.
-      E_ID = System.Convert.ToInt32(selectedItems.Row[0].ToString());
+      E_ID = System.Convert.ToInt32(selectedRow.Row[0].ToString());
     }
 
     private void btn_select_Click(object sender, RoutedEventArgs e)
@@ -132,8 +132,8 @@ namespace ELREREX.Forms.Lab
     {
       try
       {
-        var selectedItems = (Lab_Distance)dataGrid_distance.SelectedItems[0];
-        dataGrid_distance.Items.Remove(selectedItems);
+        var selectedDistance = (Lab_Distance)dataGrid_distance.SelectedItems[0];
+        dataGrid_distance.Items.Remove(selectedDistance);
       }
       catch { }
     }
