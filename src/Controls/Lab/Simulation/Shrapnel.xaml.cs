@@ -89,8 +89,7 @@ namespace ELREREX.Controls.Lab.Simulation
                 Distance_Forecast.Clear();
                 dataGrid_forecast.Items.Clear();
 
-                // The forecast starts from the entered mass, angle and speed, not from what an
-                // earlier run left in them.
+                // The forecast starts from the entered mass, angle and speed.
                 mass = Double.Parse(txt_mass.Text);
                 angle_temp = Double.Parse(txt_angle.Text);
                 angle = Math_toRadians(angle_temp);
