@@ -65,6 +65,14 @@ namespace Program.Tests
             // The zone radii describe the reaction weight: level 3 reaches at least 20 m.
             Assert.True(double.Parse(reaction.Item4) >= 20);
 
+            // At 60 m the small first weights put Z past the fit (40), where the pressure fit climbs again.
+            weight = double.Parse(kb.get_Reaction(60, 2).Item1);
+            check.Properties(weight.ToString(), "9.81", 1.0);
+            // Level 2 is 5 to 20 psi.
+            Assert.InRange(check.get_Incident(60), 34.47, 137.9);
+            check.Properties((weight - 1).ToString(), "9.81", 1.0);
+            Assert.True(check.get_Incident(60) < 34.47);
+
             // At 5 m one step goes from level 4 (0.1) straight to level 2 (1.1): the search stops there.
             var skipped = Task.Run(() => kb.get_Reaction(5, 3));
             Assert.True(skipped.Wait(TimeSpan.FromSeconds(10)));

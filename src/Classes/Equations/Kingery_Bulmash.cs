@@ -190,8 +190,9 @@ namespace ELREREX.Classes.Equations
         /// <summary>
         /// Searches for the charge weight that puts distance r into the given zone. It starts at
         /// 0.1 and adds 1 each pass (0.1, 1.1, 2.1 and so on), and exits at the first weight whose
-        /// zone at r is that level or a more severe one (a lower level number). It then builds the
-        /// tables for that weight and restores the caller's weight afterwards.
+        /// scaled distance at r lies inside the fit (Z up to 40) and whose zone at r is that level
+        /// or a more severe one (a lower level number). It then builds the tables for that weight
+        /// and restores the caller's weight afterwards.
         /// </summary>
         public Tuple<String, String, String, String, String> get_Reaction(double r, int level)
         {
@@ -205,7 +206,7 @@ namespace ELREREX.Classes.Equations
 
                 if (incident_pressure > 0)
                 {
-                    if (effect.level <= level)
+                    if (effect.level <= level && get_Scaled_Distance(r) <= 40)
                     {
                         break;
                     }
